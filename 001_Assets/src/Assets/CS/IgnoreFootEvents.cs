@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class IgnoreFootEvents : MonoBehaviour
+{
+    void FootL()
+    {
+
+    }
+
+    void FootR()
+    {
+
+    }
+}

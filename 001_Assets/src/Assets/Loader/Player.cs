@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class Player : MonoBehaviour
+{
+    public int level = 1;
+    public int character = 1;
+    public int health = 3;
+    public void SavePlayer()
+    {   
+        SaveSystem.SavePlayer(this);
+    }
+
+    public void LoadPlayer()
+    {
+        PlayerData data = SaveSystem.loadPlayer();
+        
+        level = data.level;
+        character = data.character;
+        health = data.health; 
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+[System.Serializable]
+public class SaveID: MonoBehaviour
+{
+    public static int saveID;
+}

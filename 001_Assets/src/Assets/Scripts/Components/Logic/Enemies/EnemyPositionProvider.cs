@@ -1,0 +1,6 @@
+using System;
+
+interface EnemyPositionProvider
+{
+    public Tuple<int, int> EnemyPosition(int[,] heightmap);
+}

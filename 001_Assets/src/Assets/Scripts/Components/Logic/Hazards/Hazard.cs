@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public interface IHazard
+{
+    string GetHazardType();
+
+    void OnHazard(GameObject player);
+}

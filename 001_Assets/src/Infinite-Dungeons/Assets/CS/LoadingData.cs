@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public static class LoadingData
+{
+    public static string sceneToLoad;
+}
