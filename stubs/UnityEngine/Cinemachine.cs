@@ -44,6 +44,15 @@ public abstract class CinemachineComponentBase : MonoBehaviour
 public class CinemachineTransposer : CinemachineComponentBase
 {
     public Vector3 m_FollowOffset = new Vector3(0, 0, -10);
+
+    // Each frame after Update: the camera at its Follow target plus m_FollowOffset (world space).
+    internal static void FollowAll()
+    {
+        foreach (var b in Engine.behaviours)
+            if (b is CinemachineTransposer t && !t.destroyed && t.isActiveAndEnabled && t.gameObject.InLoadedScene
+                && t.VirtualCamera is { } v && v.Follow != null)
+                t.transform.position = v.Follow.position + t.m_FollowOffset;
+    }
 }
 
 [Serializable]

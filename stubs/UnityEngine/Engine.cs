@@ -356,7 +356,7 @@ internal static class Engine
         _ => true,   // null and anything else: next frame
     };
 
-    // One frame: Start, FixedUpdate (unless paused), Update, agents, coroutines, invokes, await continuations,
+    // One frame: Start, FixedUpdate (unless paused), Update, agents, camera follow, coroutines, invokes, await continuations,
     // Addressables completions, trigger contacts, then destroys and scene loads.
     internal static void Step()
     {
@@ -377,6 +377,7 @@ internal static class Engine
             }
             ForBehaviours(false);
             NavMeshAgent.MoveAll(deltaTime);
+            Cinemachine.CinemachineTransposer.FollowAll();
             RunCoroutines();
             RunInvokes();
             ctx.RunQueued();

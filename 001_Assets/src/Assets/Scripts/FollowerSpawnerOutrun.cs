@@ -1,9 +1,6 @@
-using Maze;
-using MazingZen;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Tiling;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
 using UnityEngine.AI;

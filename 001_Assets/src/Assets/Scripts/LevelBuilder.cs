@@ -1,6 +1,6 @@
 using Assets.Scripts;
 using DalraTix.Collections.Graph;
-using DalraTix.Maze;
+using TileGeneratorSubSystem;
 using DalraTix.Tiling;
 using System;
 using System.Collections;
@@ -109,16 +109,16 @@ namespace Assets.Scripts
             tiles.Add(0, new TileInfo("TileBlank", 0));
             tiles.Add(1, new TileInfo("TileDeadEnd", 270));
             tiles.Add(2, new TileInfo("TileDeadEnd", 0));
-            tiles.Add(3, new TileInfo("TileTurn", 0));
-            tiles.Add(4, new TileInfo("TileDeadEnd", 180));
+            tiles.Add(3, new TileInfo("TileTurn", 90));
+            tiles.Add(4, new TileInfo("TileDeadEnd", 90));
             tiles.Add(5, new TileInfo("TileLine", 90));
             tiles.Add(6, new TileInfo("TileTurn", 180));
             tiles.Add(7, new TileInfo("TileTurnT", 0));
-            tiles.Add(8, new TileInfo("TileDeadEnd", 90));
+            tiles.Add(8, new TileInfo("TileDeadEnd", 180));
             tiles.Add(9, new TileInfo("TileTurn", 0));
             tiles.Add(10, new TileInfo("TileLine", 0));
             tiles.Add(11, new TileInfo("TileTurnT", 270));
-            tiles.Add(12, new TileInfo("TileTurn", 0));
+            tiles.Add(12, new TileInfo("TileTurn", 270));
             tiles.Add(13, new TileInfo("TileTurnT", 180));
             tiles.Add(14, new TileInfo("TileTurnT", 90));
             tiles.Add(15, new TileInfo("TileAll", 0));

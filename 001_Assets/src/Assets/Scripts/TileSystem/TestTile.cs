@@ -20,6 +20,7 @@ public class TestTile : MonoBehaviour
     {
         TileGenerator generator = new TileGenerator(10, 10, -1);
         generator.CreateTile("TileLine", 0, true);
+        tile = generator.layout;
         Debug.Log(PrintTile(tile));
     }
 

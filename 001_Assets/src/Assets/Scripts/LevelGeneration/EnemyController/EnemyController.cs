@@ -120,6 +120,7 @@ public class EnemyController : MonoBehaviour
         FindObjectOfType<AudioManager>().Play("DieEnemy");
 
         StartCoroutine(MakeDeathParticle());
+        EnemyDefeated?.Invoke();
     }
 
     private IEnumerator MakeDeathParticle()
