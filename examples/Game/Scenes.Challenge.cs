@@ -7,6 +7,7 @@ namespace Game
     {
         static void Challenge(int level)
         {
+            Gameplay("ChallengLevelCanvas");
             Playground();
         }
 

@@ -12,6 +12,7 @@ namespace Game
 
         static void InfiniteMode()
         {
+            Gameplay();
         }
 
     }
