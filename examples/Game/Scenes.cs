@@ -27,6 +27,7 @@ namespace Game
                 UnityHost.AddScene("Challenge Level " + level, () => Challenge(level));
             }
             UnityHost.AddScene("Credits", Credits);
+            UnityHost.AddScene("NetworkTest", Network);
             SceneManager.sceneLoaded += (scene, mode) => UnityHost.Log("Scene loaded: " + scene.name);
             SceneManager.sceneUnloaded += scene => UnityHost.Log("Scene unloaded: " + scene.name);
         }

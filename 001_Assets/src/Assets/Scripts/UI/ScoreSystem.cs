@@ -15,9 +15,16 @@ public class ScoreSystem : MonoBehaviour
     private const int EnemyPoints = 50;
 
     public int currentScore;
-    public event Action ScoreSaved;
 
-    private bool saved;
+    // A table on a panel shown after the save (the die panel, 2 s after death) wakes late: told at once
+    public event Action ScoreSaved
+    {
+        add { scoreSaved += value; if (raised) value(); }
+        remove { scoreSaved -= value; }
+    }
+
+    private Action scoreSaved;
+    private bool saved, raised;
 
     void Awake()
     {
@@ -110,6 +117,7 @@ public class ScoreSystem : MonoBehaviour
         {
             Debug.LogError(e);
         }
-        ScoreSaved?.Invoke();
+        raised = true;
+        scoreSaved?.Invoke();
     }
 }

@@ -1,0 +1,107 @@
+using System;
+using System.Collections;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading.Tasks;
+using LeaderboardServer;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests
+{
+    public class ScoreTests
+    {
+        static int PointAtFreePort()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            Environment.SetEnvironmentVariable("LEADERBOARD_URL", "http://127.0.0.1:" + port + "/");
+            return port;
+        }
+
+        static TextMeshProUGUI Text(string path) => Play.Find(path).GetComponent<TextMeshProUGUI>();
+
+        static string[] Rows(string panel) =>
+            Enumerable.Range(1, 10).Select(i => Text(panel + "/Highscores/Row" + i + "/Name").text).Where(n => n != "").ToArray();
+
+        [Fact]
+        public async Task DeathInInfiniteModeSavesAndTheDieTableListsTheBoard()
+        {
+            LeaderboardService service = new LeaderboardService();
+            service.Start(PointAtFreePort());
+            try
+            {
+                await LeaderboardClient.AddScore("InfiniteMode", "Bob", 5);
+                await LeaderboardClient.AddScore("InfiniteMode", "Ann", 40);
+                await LeaderboardClient.AddScore("InfiniteMode", "Cid", 30);
+                Play.Fresh("InfiniteMode");
+                PlayerPrefs.SetString("Username", "Ann");
+                Play.Find("Canvas").SetActive(true);
+                GameObject player = UnityEngine.Object.Instantiate(Game.Prefabs.characters[0], new Vector3(0, 3, 0), Quaternion.identity);
+                HealthSystem health = player.GetComponent<HealthSystem>();
+                health.loseObject = Play.Find("Canvas/Die/DieMenu");
+                health.healthText = Text("Canvas/UI/Health");
+                UnityEngine.Object.Instantiate(Game.Prefabs.coin, new Vector3(0, 2, 0), Quaternion.identity);
+                ScoreSystem score = UnityEngine.Object.FindObjectOfType<ScoreSystem>();
+                Assert.True(UnityHost.RunUntil(() => score.currentScore == 10, 2));
+                Assert.Equal("Loading Scores...", Text("ContinueMenu/Highscores/Title").text);
+
+                UnityHost.Click(player, "SetZeroHealth");
+                Assert.True(UnityHost.RunUntil(() => Text("DieMenu/Highscores/Title").text == "Leaderboard", 5));
+                Assert.True(Play.Find("Canvas/Die/DieMenu").activeInHierarchy);
+                Assert.Equal(new[] { "Ann", "Cid", "Bob" }, Rows("Canvas/Die/DieMenu"));
+                Assert.Equal(new[] { "1", "40", Color.yellow.ToString() },
+                    new[] { Text("DieMenu/Highscores/Row1/Rank").text, Text("DieMenu/Highscores/Row1/Score").text, Text("DieMenu/Highscores/Row1/Name").color.ToString() });
+                Assert.NotEqual(Color.yellow, Text("DieMenu/Highscores/Row2/Name").color);
+                Assert.Contains(new LeaderboardEntry("Ann", 10), await LeaderboardClient.GetScores("InfiniteMode"));
+                Assert.Equal(10, LeaderboardSystem.LoadLocal()["InfiniteMode"]["Ann"]);
+
+                SceneManager.LoadScene("NetworkTest");
+                UnityHost.RunUntil(() => Task.Run(() => LeaderboardClient.GetScores("Infinite")).Result.Count > 0, 5);
+                Assert.Contains("System.Collections.Generic.List`1[LeaderboardEntry]", Play.Log);
+                Assert.Equal(new[] { new LeaderboardEntry("Sample Player", 7) }, await LeaderboardClient.GetScores("Infinite"));
+            }
+            finally
+            {
+                service.Stop();
+                Environment.SetEnvironmentVariable("LEADERBOARD_URL", null);
+            }
+        }
+
+        [Fact]
+        public void ChallengeEndWithTheServiceDownListsLocalTimesLowestFirst()
+        {
+            PointAtFreePort();
+            try
+            {
+                Play.Fresh("Challenge Level 1");
+                PlayerPrefs.SetString("Username", "Ann");
+                var order = UnityEngine.Object.FindObjectOfType<ScoreSystem>().GetComparer();
+                LeaderboardSystem.SaveLocal("Challenge Level 1", "Bob", 3000, order);
+                LeaderboardSystem.SaveLocal("Challenge Level 1", "Cid", 2500, order);
+                var levelEnd = (EventHandler<EndLevelEventManager.LevelEndEventArgs>)typeof(EndLevelEventManager)
+                    .GetField("RaiseLevelEnd", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+                IEnumerator End()
+                {
+                    yield return null;
+                    levelEnd(null, new EndLevelEventManager.LevelEndEventArgs(null));
+                }
+                UnityEngine.Object.FindObjectOfType<ScoreSystem>().StartCoroutine(End());
+
+                Assert.True(UnityHost.RunUntil(() => Text("ContinueMenu/Highscores/Title").text == "Leaderboard", 5));
+                Assert.Equal(new[] { "Ann", "Cid", "Bob" }, Rows("InGameMenu/ContinueMenu"));
+                Assert.Equal(2, Play.Log.Count(line => line.StartsWith("Error: System.Net.Http.HttpRequestException")));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("LEADERBOARD_URL", null);
+            }
+        }
+    }
+}
