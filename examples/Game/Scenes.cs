@@ -13,6 +13,7 @@ namespace Game
         /* (Setup) Registers the prefabs, the Addressables keys and the scenes in build order; scene changes are logged */
         public static void Setup()
         {
+            mixer = null;
             Prefabs.Register();
             MazeAssets();
             LaneAssets();
@@ -132,15 +133,21 @@ namespace Game
             return audio;
         }
 
+        // the game's mixer asset, shared by the menus and the gameplay scenes
+        static AudioMixer mixer;
+
         /* (Mixer) The game's mixer: master, music and effect volumes exposed */
         public static AudioMixer Mixer()
         {
-            AudioMixer mixer = new AudioMixer("Main");
-            mixer.AddGroup("Music");
-            mixer.AddGroup("Effect");
-            mixer.Expose("masterVolume", 0f);
-            mixer.Expose("musicVolume", 0f);
-            mixer.Expose("effectVolume", 0f);
+            if (mixer == null)
+            {
+                mixer = new AudioMixer("Main");
+                mixer.AddGroup("Music");
+                mixer.AddGroup("Effect");
+                mixer.Expose("masterVolume", 0f);
+                mixer.Expose("musicVolume", 0f);
+                mixer.Expose("effectVolume", 0f);
+            }
             return mixer;
         }
     }

@@ -118,7 +118,7 @@ public class CharacterMenu : MonoBehaviour
         {
             buyButtons[currentCharacter].SetActive(true);
 
-            int firstPurchaseOrDefault = (PlayerPrefs.GetString("charArray")).Substring(currentCharacter).IndexOf("1");
+            int firstPurchaseOrDefault = Mathf.Max(0, (PlayerPrefs.GetString("charArray")).IndexOf("1", currentCharacter));
             PlayerPrefs.SetInt("currentCharacter", firstPurchaseOrDefault);
         }
         else
