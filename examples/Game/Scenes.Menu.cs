@@ -1,5 +1,6 @@
 // The host's "Menu" scene setup(s).
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Game
 {
@@ -15,6 +16,9 @@ namespace Game
 
         static void Loader()
         {
+            Loader loader = Make("Loader").AddComponent<Loader>();
+            loader.slider = Make("Slider", loader.gameObject).AddComponent<Slider>();
+            loader.progress = Make("Progress", loader.gameObject).AddComponent<Text>();
         }
 
         static void Credits()

@@ -17,7 +17,8 @@ public class InfiniteModeGameManager : MonoBehaviour
 
     void Start()
     {
-
+        loader = FindObjectOfType<Loader>();
+        BeginLoad();
     }
 
     public void BeginLoad()

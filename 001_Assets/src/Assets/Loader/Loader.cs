@@ -22,7 +22,7 @@ public class Loader : MonoBehaviour
 
     IEnumerator LoadAsynchronously(string sceneName)
     {
-        if (sceneName != "NewInfiniteMode") {
+        if (sceneName != "NewInfiniteMode" && sceneName != "InfiniteMode") {
             AsyncOperation operation = SceneManager.LoadSceneAsync(sceneName);
             while (!operation.isDone)
             {

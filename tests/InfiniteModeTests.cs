@@ -1,0 +1,79 @@
+using System.Collections.Generic;
+using System.Linq;
+using Assets.Scripts;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests
+{
+    public class InfiniteModeTests
+    {
+        // From the Loader to the maze shown; the progress texts the Loader showed on the way
+        static List<string> LoadMaze()
+        {
+            List<string> progress = new List<string>();
+            LoadingData.sceneToLoad = "InfiniteMode";
+            SceneManager.LoadScene("Loader");
+            UnityHost.Step();
+            Assert.True(UnityHost.RunUntil(() =>
+            {
+                GameObject loader = GameObject.Find("Loader");
+                progress.Add(loader?.GetComponent<Loader>().progress.text);
+                return loader == null && Play.Find("Canvas").activeSelf;
+            }, 10));
+            return progress;
+        }
+
+        static Transform[] Tiles() => Object.FindObjectOfType<LevelBuilder>().transform.Cast<Transform>().Where(t => t.name != "Enemy(Clone)").ToArray();
+
+        [Fact]
+        public void MazeIsBuiltBesideTheLoaderThenTheLoaderUnloads()
+        {
+            Play.Fresh();
+            List<string> progress = LoadMaze();
+
+            Assert.Contains("5%", progress);
+            Assert.Contains("27.8%", progress);
+            Assert.Equal(new Vector3(40, 0, 40), Play.Player.transform.position);
+            Assert.Equal("Character1(Clone)", Play.Player.name);
+            Transform[] tiles = Tiles();
+            Assert.Equal(25, tiles.Length);
+            Assert.Equal(Vector3.zero, tiles.Single(t => t.name == "End(Clone)").position);
+            Assert.Equal(new Vector3(40, 0, 40), tiles.Single(t => t.name == "Start(Clone)").position);
+            Assert.Equal(23, tiles.Count(t => t.name == $"tile: {t.position.x / 10}, {t.position.z / 10}"));
+            Assert.True(UnityHost.NavMeshBuilt);
+            Assert.Equal("InfiniteMode", SceneManager.GetActiveScene().name);
+            Assert.False(SceneManager.GetSceneByName("Loader").IsValid());
+            Assert.True(Play.Find("Timer").activeSelf);
+            UnityHost.Step();
+            Assert.Equal(3, Object.FindObjectsOfType<EnemyController>().Count(e => e.state is EnemyCruiseState));
+        }
+
+        [Fact]
+        public void EndTileResetsTheMazeAndContinueLoadsANewOne()
+        {
+            Play.Fresh();
+            LoadMaze();
+            Transform oldTile = Tiles()[0];
+            Play.Player.transform.position = new Vector3(0, 0, 4.5f);
+            Play.Command("hold Vertical=-1 0.5");
+
+            Assert.True(Play.Find("InGameMenu/ContinueMenu").activeSelf);
+            Assert.Equal(new Vector3(40, 1, 40), Play.Player.transform.position);
+            Assert.Equal(0, Time.timeScale);
+            Assert.True(oldTile == null);
+            Assert.True(UnityHost.RunUntil(() => Tiles().Length == 25, 1));
+
+            LevelBuilder builder = Object.FindObjectOfType<LevelBuilder>();
+            Play.Log.Clear();
+            Play.Command("click InGameMenu Continue");
+            LoadMaze();
+            Assert.True(builder == null);
+            Assert.Contains("Scene loaded: Loader", Play.Log);
+            Assert.Equal(25, Tiles().Length);
+            Assert.Equal(new Vector3(40, 0, 40), Play.Player.transform.position);
+            Assert.Equal(1, Time.timeScale);
+        }
+    }
+}
