@@ -52,6 +52,7 @@ namespace Game
             manager.timer.SetActive(false);
             manager.MazeCreator = Make("LevelBuilder").AddComponent<LevelBuilder>();
             manager.characterPrefabs = Prefabs.characters;
+            // the nav mesh's ground (LevelBuilder.navMeshPlane) under the whole maze: holds the player until the start tile stands
             GameObject plane = Make("NavMesh", null, "NavMesh");
             plane.AddComponent<NavMeshSurface>();
             plane.transform.position = new Vector3(20, 0, 20);
