@@ -192,6 +192,7 @@ namespace Tests
         public void PauseStopsTimeResumeRestoresRestartReloadsOutsideChallengesAndReturnGoesToMenu()
         {
             Play.Fresh("InfiniteMode");
+            Assert.True(UnityHost.RunUntil(() => Active("Canvas/UI"), 10));
             Play.Command("press Escape");
             Assert.Equal(0f, Time.timeScale);
             Assert.True(Active("InGameMenu/PauseMenu") && !Active("Canvas/UI"));

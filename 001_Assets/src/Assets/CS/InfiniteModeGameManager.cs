@@ -17,7 +17,8 @@ public class InfiniteModeGameManager : MonoBehaviour
 
     void Start()
     {
-
+        loader = FindObjectOfType<Loader>();
+        BeginLoad();
     }
 
     public void BeginLoad()
@@ -88,7 +89,7 @@ public class InfiniteModeGameManager : MonoBehaviour
     /* (UnloadLoader) Unloads the loader created at the begining of the generation process, and turns on the UI (Health, Coins, Time) */
     public void UnloadLoader()
     {
-        SceneManager.UnloadSceneAsync(loader.gameObject.scene);
+        if (loader != null) SceneManager.UnloadSceneAsync(loader.gameObject.scene);
         canvas.SetActive(true);
         timer.SetActive(true);
     }
