@@ -42,14 +42,11 @@ namespace Tests
                 await LeaderboardClient.AddScore("InfiniteMode", "Cid", 30);
                 Play.Fresh("InfiniteMode");
                 PlayerPrefs.SetString("Username", "Ann");
-                Play.Find("Canvas").SetActive(true);
-                GameObject player = UnityEngine.Object.Instantiate(Game.Prefabs.characters[0], new Vector3(0, 3, 0), Quaternion.identity);
-                HealthSystem health = player.GetComponent<HealthSystem>();
-                health.loseObject = Play.Find("Canvas/Die/DieMenu");
-                health.healthText = Text("Canvas/UI/Health");
-                UnityEngine.Object.Instantiate(Game.Prefabs.coin, new Vector3(0, 2, 0), Quaternion.identity);
-                ScoreSystem score = UnityEngine.Object.FindObjectOfType<ScoreSystem>();
-                Assert.True(UnityHost.RunUntil(() => score.currentScore == 10, 2));
+                Assert.True(UnityHost.RunUntil(() => Play.Find("Canvas").activeSelf, 10));
+                GameObject player = Play.Player;
+                UnityEngine.Object.Instantiate(Game.Prefabs.coin, player.transform.position + Vector3.up, Quaternion.identity);
+                Assert.True(UnityHost.RunUntil(() => Text("Canvas/UI/Score").text == "10", 1));
+                Assert.Matches(@"^0:\d\.\d\d$", Text("Canvas/UI/Time").text);
                 Assert.Equal("Loading Scores...", Text("ContinueMenu/Highscores/Title").text);
 
                 UnityHost.Click(player, "SetZeroHealth");
