@@ -38,7 +38,7 @@ namespace Game
                 switch (words[0])
                 {
                     case "wait":
-                        UnityHost.Run(Number(words[1]));
+                        UnityHost.RunUntil(() => false, Number(words[1]));
                         break;
                     case "hold":
                         Feed(words[1], true);
