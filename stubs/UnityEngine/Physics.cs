@@ -194,6 +194,10 @@ public static class Physics
     internal static CollisionFlags MoveController(CharacterController cc, Vector3 motion)
     {
         if (!cc.Usable) return CollisionFlags.None;
+        // overlap recovery: sunk into a solid box whose top is below its middle, the controller is lifted onto it
+        foreach (var c in Engine.colliders)
+            if (c.Solid && !c.transform.IsChildOf(cc.transform) && Overlap(cc.bounds, c.bounds) && c.bounds.max.y < cc.bounds.center.y)
+                cc.transform.position += new Vector3(0, c.bounds.max.y - cc.bounds.min.y, 0);
         var flags = CollisionFlags.None;
         var hits = new List<ControllerColliderHit>();
         foreach (int axis in Axes)
