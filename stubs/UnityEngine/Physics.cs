@@ -185,7 +185,8 @@ public static class Physics
             var b = c.bounds;
             if (!Overlap(box, b, axis) || !c.Solid || c.transform.IsChildOf(self.transform)) continue;
             float gap = d > 0 ? b.min[axis] - box.max[axis] : box.min[axis] - b.max[axis];
-            if (gap >= -Eps && gap < best) { best = Math.Max(gap, 0); hit = c; }   // boxes behind or overlapping do not block
+            // boxes behind or overlapping do not block; a controller's skin (0.08) still meets a box that moved into it
+            if (gap >= (self is CharacterController ? -0.08f : -Eps) && gap < best) { best = Math.Max(gap, 0); hit = c; }
         }
         return Math.Sign(d) * best;
     }
