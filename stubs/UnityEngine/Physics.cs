@@ -185,7 +185,8 @@ public static class Physics
             var b = c.bounds;
             if (!Overlap(box, b, axis) || !c.Solid || c.transform.IsChildOf(self.transform)) continue;
             float gap = d > 0 ? b.min[axis] - box.max[axis] : box.min[axis] - b.max[axis];
-            if (gap >= -Eps && gap < best) { best = Math.Max(gap, 0); hit = c; }   // boxes behind or overlapping do not block
+            // boxes behind or overlapping do not block; a controller's skin (0.08) still meets a box that moved into it
+            if (gap >= (self is CharacterController ? -0.08f : -Eps) && gap < best) { best = Math.Max(gap, 0); hit = c; }
         }
         return Math.Sign(d) * best;
     }
@@ -194,6 +195,10 @@ public static class Physics
     internal static CollisionFlags MoveController(CharacterController cc, Vector3 motion)
     {
         if (!cc.Usable) return CollisionFlags.None;
+        // overlap recovery: sunk into a solid box whose top is below its middle, the controller is lifted onto it
+        foreach (var c in Engine.colliders)
+            if (c.Solid && !c.transform.IsChildOf(cc.transform) && Overlap(cc.bounds, c.bounds) && c.bounds.max.y < cc.bounds.center.y)
+                cc.transform.position += new Vector3(0, c.bounds.max.y - cc.bounds.min.y, 0);
         var flags = CollisionFlags.None;
         var hits = new List<ControllerColliderHit>();
         foreach (int axis in Axes)
