@@ -38,7 +38,8 @@ namespace Game
                 switch (words[0])
                 {
                     case "wait":
-                        UnityHost.Run(Number(words[1]));
+                        // frames at full speed, paced at real time only while scripts await real time (Task.Delay, HTTP)
+                        UnityHost.RunUntil(() => false, Number(words[1]));
                         break;
                     case "hold":
                         Feed(words[1], true);
