@@ -24,6 +24,7 @@ namespace Game
             }
             enemy = Enemy();
             coin = Pickup("Coin", "Collectible");
+            coin.AddComponent<Rotate>().speed = 90;
             powerups = new GameObject[]
             {
                 Powerup("Kill Enemy", PowerupKind.KillEnemy), Powerup("Double Jump", PowerupKind.DoubleJump),
