@@ -75,7 +75,7 @@ namespace Tests
             UnityHost.Step();
             GameObject player = Play.Player;
             EnemyController enemy = null;
-            Assert.True(UnityHost.RunUntil(() => (enemy = Object.FindObjectOfType<EnemyController>()) != null, 4));
+            Assert.True(UnityHost.RunUntil(() => (enemy = Object.FindObjectsOfType<EnemyController>().FirstOrDefault(e => e.target != null)) != null, 4));
             Animator animator = enemy.GetComponent<Animator>();
             NavMeshAgent agent = enemy.navMeshAgent;
             UnityHost.Step();
