@@ -38,6 +38,7 @@ namespace Game
                 switch (words[0])
                 {
                     case "wait":
+                        // frames at full speed, paced at real time only while scripts await real time (Task.Delay, HTTP)
                         UnityHost.RunUntil(() => false, Number(words[1]));
                         break;
                     case "hold":
