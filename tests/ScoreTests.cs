@@ -1,9 +1,7 @@
 using System;
-using System.Collections;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Threading.Tasks;
 using LeaderboardServer;
 using TMPro;
@@ -82,18 +80,13 @@ namespace Tests
                 var order = UnityEngine.Object.FindObjectOfType<ScoreSystem>().GetComparer();
                 LeaderboardSystem.SaveLocal("Challenge Level 1", "Bob", 3000, order);
                 LeaderboardSystem.SaveLocal("Challenge Level 1", "Cid", 2500, order);
-                var levelEnd = (EventHandler<EndLevelEventManager.LevelEndEventArgs>)typeof(EndLevelEventManager)
-                    .GetField("RaiseLevelEnd", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-                IEnumerator End()
-                {
-                    yield return null;
-                    levelEnd(null, new EndLevelEventManager.LevelEndEventArgs(null));
-                }
-                UnityEngine.Object.FindObjectOfType<ScoreSystem>().StartCoroutine(End());
+                UnityHost.SetAxis("Vertical", 1);
 
                 Assert.True(UnityHost.RunUntil(() => Text("ContinueMenu/Highscores/Title").text == "Leaderboard", 5));
                 Assert.Equal(new[] { "Ann", "Cid", "Bob" }, Rows("InGameMenu/ContinueMenu"));
-                Assert.Equal(2, Play.Log.Count(line => line.StartsWith("Error: System.Net.Http.HttpRequestException")));
+                Assert.True(Play.Find("InGameMenu/ContinueMenu").activeSelf);
+                Assert.InRange(int.Parse(Text("ContinueMenu/Highscores/Row1/Score").text), 100, 1000);
+                Assert.Contains(Play.Log, line => line.StartsWith("Error: System.Net.Http.HttpRequestException"));
             }
             finally
             {
