@@ -86,7 +86,7 @@ namespace Game
         public static void Show()
         {
             Console.WriteLine("Scene: " + SceneManager.GetActiveScene().name);
-            foreach (var (obj, text) in UnityHost.Texts())
+            foreach (var (obj, text) in UnityHost.Texts().Where(shown => shown.text != ""))
             {
                 Console.WriteLine("  " + Path(obj.transform) + ": " + text);
             }

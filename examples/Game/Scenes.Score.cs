@@ -5,22 +5,19 @@ namespace Game
 {
     public static partial class Scenes
     {
-        /* (Scores) A HighscoreTable on each panel: the title, then 10 rows of rank, name and score */
-        static void Scores(GameObject diePanel, GameObject continuePanel)
+        /* (Scores) A HighscoreTable on a panel: the title, then 10 rows of rank, name and score */
+        static void Scores(GameObject panel)
         {
-            foreach (GameObject panel in new[] { diePanel, continuePanel })
+            GameObject table = Make("Highscores", panel);
+            Label("Title", table);
+            for (int i = 1; i <= 10; i++)
             {
-                GameObject table = Make("Highscores", panel);
-                Label("Title", table);
-                for (int i = 1; i <= 10; i++)
-                {
-                    GameObject row = Make("Row" + i, table);
-                    Label("Rank", row);
-                    Label("Name", row);
-                    Label("Score", row);
-                }
-                table.AddComponent<HighscoreTable>();
+                GameObject row = Make("Row" + i, table);
+                Label("Rank", row);
+                Label("Name", row);
+                Label("Score", row);
             }
+            table.AddComponent<HighscoreTable>();
         }
 
         /* (Network) The leaderboard service check: NetworkTest reads the "Infinite" board and adds a score.

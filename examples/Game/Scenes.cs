@@ -95,7 +95,11 @@ namespace Game
             Audio();
             MainCamera();
             Make("ScoreSystem").AddComponent<ScoreSystem>();
-            Scores(dieMenu, menu.continueMenu);
+            Scores(menu.continueMenu);
+            if (canvasName == "Canvas")
+            {
+                Scores(dieMenu);   // a death is scored in the infinite modes only
+            }
             dieMenu.SetActive(false);
             return canvas;
         }
