@@ -38,18 +38,11 @@ namespace Game
 
         static void InfiniteMode()
         {
-            GameObject canvas = Gameplay();
-            UI ui = canvas.transform.GetChild(1).gameObject.AddComponent<UI>();
-            ui.timeText = Label("Time", ui.gameObject, "0:00");
-            ui.scoreText = Label("Score", ui.gameObject, "0");
-            ui.scoreSystem = Object.FindObjectOfType<ScoreSystem>();
-            canvas.SetActive(false);
+            GameObject canvas = InfiniteGameplay(out GameObject timer);
 
             InfiniteModeGameManager manager = Make("InfiniteModeGameManager").AddComponent<InfiniteModeGameManager>();
             manager.canvas = canvas;
-            manager.timer = Make("Timer");
-            manager.timer.AddComponent<Timer>();
-            manager.timer.SetActive(false);
+            manager.timer = timer;
             manager.MazeCreator = Make("LevelBuilder").AddComponent<LevelBuilder>();
             manager.characterPrefabs = Prefabs.characters;
             // the nav mesh's ground (LevelBuilder.navMeshPlane) under the whole maze: holds the player until the start tile stands

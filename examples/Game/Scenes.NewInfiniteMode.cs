@@ -61,18 +61,11 @@ namespace Game
            the scene camera (live over the player's own: it follows the system, and orbits the player at death) */
         static void NewInfiniteMode()
         {
-            GameObject canvas = Gameplay();
-            UI ui = canvas.transform.GetChild(1).gameObject.AddComponent<UI>();
-            ui.timeText = Label("Time", ui.gameObject, "0:00");
-            ui.scoreText = Label("Score", ui.gameObject, "0");
-            ui.scoreSystem = Object.FindObjectOfType<ScoreSystem>();
-            canvas.SetActive(false);
+            GameObject canvas = InfiniteGameplay(out GameObject timer);
 
             NewInfiniteManager manager = Make("NewInfiniteManager").AddComponent<NewInfiniteManager>();
             manager.canvas = canvas;
-            manager.timer = Make("Timer");
-            manager.timer.AddComponent<Timer>();
-            manager.timer.SetActive(false);
+            manager.timer = timer;
             manager.characterPrefabs = Prefabs.characters;
             manager.themes = laneThemes;
             manager.enemySpawnCount = 1;

@@ -104,6 +104,22 @@ namespace Game
             return canvas;
         }
 
+        /* (InfiniteGameplay) Gameplay with the time and score on the canvas, both hidden until the level stands,
+           and the inactive "Timer" object. Returns the canvas. */
+        public static GameObject InfiniteGameplay(out GameObject timer)
+        {
+            GameObject canvas = Gameplay();
+            UI ui = canvas.transform.GetChild(1).gameObject.AddComponent<UI>();
+            ui.timeText = Label("Time", ui.gameObject, "0:00");
+            ui.scoreText = Label("Score", ui.gameObject, "0");
+            ui.scoreSystem = Object.FindObjectOfType<ScoreSystem>();
+            canvas.SetActive(false);
+            timer = Make("Timer");
+            timer.AddComponent<Timer>();
+            timer.SetActive(false);
+            return canvas;
+        }
+
         /* (SaveSlots) Empty and load buttons for save slots 1-3; a load button shows its slot's scene */
         public static void SaveSlots(GameObject parent, GameObject[] emptyButtons, GameObject[] loadButtons)
         {
