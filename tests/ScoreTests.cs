@@ -49,7 +49,7 @@ namespace Tests
 
                 UnityHost.Click(player, "SetZeroHealth");
                 Assert.True(UnityHost.RunUntil(() => Text("DieMenu/Highscores/Title").text == "Leaderboard", 5));
-                Assert.True(Play.Find("Canvas/Die/DieMenu").activeInHierarchy);
+                Assert.True(Play.Find("Canvas/Die/DieMenu").activeInHierarchy && Time.timeScale == 0);
                 Assert.Equal(new[] { "Ann", "Cid", "Bob" }, Rows("Canvas/Die/DieMenu"));
                 Assert.Equal(new[] { "1", "40", Color.yellow.ToString() },
                     new[] { Text("DieMenu/Highscores/Row1/Rank").text, Text("DieMenu/Highscores/Row1/Score").text, Text("DieMenu/Highscores/Row1/Name").color.ToString() });
