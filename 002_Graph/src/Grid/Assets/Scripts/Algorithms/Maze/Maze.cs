@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
 using DalraTix.Collections.Graph;
 
 namespace DalraTix.Collections.Maze
@@ -9,7 +7,7 @@ namespace DalraTix.Collections.Maze
     /// A Grid whose edges are the open passages: each cell records its own open sides,
     /// and an edge leaves a cell through a side that cell has open.
     /// </summary>
-    public class Maze<N, E> : Grid<N, E>, IIndexedGraph<N, E>, IMaze
+    public class Maze<N, E> : Grid<N, E>, IMaze
     {
         private Direction[] openings;
 
@@ -46,26 +44,6 @@ namespace DalraTix.Collections.Maze
         {
             return base.EdgeExists(i, j, dir) && (openings[Cell(i, j)] & dir) != 0;
         }
-
-        // Grid's OutEdges and Edges do not ask EdgeExists, so the maze lists its passages itself
-        // (InEdges, Neighbors, Parents and Transpose still answer for the whole grid).
-        public new IEnumerable<IIndexedEdge<E>> OutEdges(int nodeIndex)
-        {
-            List<IIndexedEdge<E>> edges = new List<IIndexedEdge<E>>();
-            int i, j;
-            if (TryGetGridLocation(nodeIndex, out i, out j))
-            {
-                foreach (Direction dir in EdgeDirections)
-                {
-                    if (EdgeExists(i, j, dir))
-                        edges.Add(new IndexedEdge<E>(nodeIndex, TraverseEdge(i, j, dir), GetEdgeLabel(i, j, dir)));
-                }
-            }
-            return edges;
-        }
-
-        public new IEnumerable<IIndexedEdge<E>> Edges => Nodes.SelectMany(node => OutEdges(node));
-        public new int NumberOfEdges => Edges.Count();
 
         private int Cell(int i, int j)
         {
