@@ -12,7 +12,6 @@ public class NavMeshSurface : MonoBehaviour
 public class NavMeshAgent : Behaviour
 {
     public float speed = 3.5f;
-    public bool isStopped;
     Vector3 target;
     bool path;
 
@@ -20,7 +19,6 @@ public class NavMeshAgent : Behaviour
     public bool pathPending => false;
     // straight-line distance to the destination; 0 without one (after Warp)
     public float remainingDistance => path ? Vector3.Distance(transform.position, target) : 0;
-    public Vector3 velocity { get; private set; }
     public bool Warp(Vector3 newPosition)
     {
         transform.position = newPosition;
@@ -30,13 +28,11 @@ public class NavMeshAgent : Behaviour
 
     void Tick(float dt)
     {
-        velocity = Vector3.zero;
         var to = target - transform.position;
         float dist = to.magnitude;
-        if (!path || isStopped || dt <= 0 || dist < 1e-5f) return;
+        if (!path || dt <= 0 || dist < 1e-5f) return;
         var move = dist <= speed * dt ? to : to / dist * (speed * dt);
         transform.position += move;
-        velocity = move / dt;
         if (move.x * move.x + move.z * move.z > 1e-8f) transform.rotation = Quaternion.LookRotation(new Vector3(move.x, 0, move.z));
     }
 

@@ -474,7 +474,6 @@ public static class Time
 {
     public static float time => (float)Engine.time;
     public static float deltaTime => Engine.deltaTime;
-    public static float unscaledDeltaTime => Engine.FrameTime;
     public static float fixedDeltaTime { get => Engine.fixedDeltaTime; set => Engine.fixedDeltaTime = value; }
     public static float timeScale { get => Engine.timeScale; set => Engine.timeScale = Math.Max(0, value); }
 }

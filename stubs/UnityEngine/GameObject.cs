@@ -151,11 +151,6 @@ public class MonoBehaviour : Behaviour
         Engine.StepCoroutine(c);
         return c;
     }
-    public void StopCoroutine(Coroutine routine)
-    {
-        if (routine != null) routine.done = true;
-    }
-    public void StopAllCoroutines() => Engine.coroutines.ForEach(c => c.done |= c.owner == this);
 
     // By method name, on scaled game time.
     public void Invoke(string methodName, float time) => Engine.invokes.Add(new(this, methodName, Engine.time + time, 0));

@@ -44,9 +44,7 @@ public static class PlayerPrefs
     public static void SetInt(string key, int value) => values[key] = value;
     public static void SetFloat(string key, float value) => values[key] = value;
     public static void SetString(string key, string value) => values[key] = value;
-    public static bool HasKey(string key) => values.ContainsKey(key);
     public static void DeleteAll() => values.Clear();
-    public static void Save() { }
 }
 
 public record struct Resolution
@@ -119,8 +117,6 @@ public class Animator : Behaviour
     public bool GetBool(int id) => Get(id) != 0;
     public void SetTrigger(string name) => SetBool(name, true);
     public void SetTrigger(int id) => SetBool(id, true);
-    public void ResetTrigger(string name) => SetBool(name, false);
-    public void ResetTrigger(int id) => SetBool(id, false);
 }
 
 public class ParticleSystem : Component

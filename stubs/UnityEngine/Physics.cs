@@ -55,7 +55,6 @@ public class CharacterController : Collider
     public float height = 2, radius = 0.5f;
     internal int depth;
     public bool isGrounded { get; internal set; }
-    public CollisionFlags collisionFlags { get; internal set; }
     internal override Bounds LocalBox => new(center, new Vector3(2 * radius, Math.Max(height, 2 * radius), 2 * radius));
     public CollisionFlags Move(Vector3 motion) => Physics.MoveController(this, motion);
 }
@@ -87,7 +86,7 @@ public class ControllerColliderHit
 {
     public CharacterController controller;
     public Collider collider;
-    public Vector3 point, normal, moveDirection;
+    public Vector3 point, normal;
     public GameObject gameObject => collider?.gameObject;
 }
 
@@ -216,7 +215,7 @@ public static class Physics
             for (int i = 0; i < 3; i++) point[i] = Math.Clamp(box.center[i], b.min[i], b.max[i]);
             point[axis] = d > 0 ? b.min[axis] : b.max[axis];
             normal[axis] = d > 0 ? -1 : 1;
-            hits.Add(new ControllerColliderHit { controller = cc, collider = col, point = point, normal = normal, moveDirection = motion.normalized });
+            hits.Add(new ControllerColliderHit { controller = cc, collider = col, point = point, normal = normal });
         }
         if (cc.depth < 4)   // Move called from a hit handler
         {
@@ -229,7 +228,7 @@ public static class Physics
             cc.depth--;
         }
         cc.isGrounded = (flags & CollisionFlags.Below) != 0;
-        return cc.collisionFlags = flags;
+        return flags;
     }
 
     // true when this contact starts now (not touching in the previous frame)

@@ -20,9 +20,7 @@ public struct Scene : IEquatable<Scene>
     internal Scene(SceneData d) { this.d = d; }
     public string name => d?.name;
     public int buildIndex => d?.index ?? -1;
-    public bool isLoaded => d != null && d.loaded;
     public bool IsValid() => d != null && d.loaded;
-    public GameObject[] GetRootGameObjects() => d?.roots.ToArray() ?? new GameObject[0];
     public static bool operator ==(Scene a, Scene b) => a.d == b.d;
     public static bool operator !=(Scene a, Scene b) => a.d != b.d;
     public bool Equals(Scene o) => d == o.d;

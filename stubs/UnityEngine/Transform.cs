@@ -59,7 +59,6 @@ public class Transform : Component, IEnumerable
     public Vector3 localPosition { get => lp; set { lp = value; Dirty(); } }
     public Quaternion localRotation { get => lr; set { lr = value; Dirty(); } }
     public Vector3 localScale { get => ls; set { ls = value; Dirty(); } }
-    public Vector3 localEulerAngles { get => lr.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
     public Vector3 position
     {

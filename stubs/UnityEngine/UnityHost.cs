@@ -59,9 +59,6 @@ public static class UnityHost
         NavMeshSurface.built = false;
     }
 
-    // Loads build index 0 at once (setup, then Awake); its Start and first Update run on the next Step.
-    public static void LoadFirstScene() => Engine.Run(() => SceneManager.Load(0, LoadSceneMode.Single));
-
     // One frame of FrameTime unscaled seconds.
     public static void Step() => Engine.Step();
 
