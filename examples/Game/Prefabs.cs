@@ -84,8 +84,7 @@ namespace Game
             enemy.tag = "Enemy";
             enemy.AddComponent<Animator>();
             enemy.AddComponent<NavMeshAgent>();
-            enemy.AddComponent<BoxCollider>().center = new Vector3(0, 0.8f, 0);
-            enemy.GetComponent<BoxCollider>().size = new Vector3(0.8f, 1.6f, 0.8f);
+            Scenes.Box(enemy, new Vector3(0, 0.8f, 0), new Vector3(0.8f, 1.6f, 0.8f));
             enemy.AddComponent<EnemyController>();
             GameObject smoke = UnityHost.Prefab("FX_Smoke_Black_Small_01", enemy.transform);
             smoke.AddComponent<ParticleSystem>();
@@ -98,9 +97,7 @@ namespace Game
         {
             GameObject pickup = UnityHost.Prefab(name);
             pickup.tag = tag;
-            BoxCollider box = pickup.AddComponent<BoxCollider>();
-            box.size = new Vector3(0.6f, 0.6f, 0.6f);
-            box.isTrigger = true;
+            Scenes.Box(pickup, Vector3.zero, new Vector3(0.6f, 0.6f, 0.6f), true);
             return pickup;
         }
 
@@ -116,9 +113,7 @@ namespace Game
         {
             GameObject hazard = UnityHost.Prefab(name);
             hazard.tag = "Hazard";
-            BoxCollider box = hazard.AddComponent<BoxCollider>();
-            box.center = new Vector3(0, -0.6f, 0);
-            box.size = new Vector3(1, 1, 1);
+            Scenes.Box(hazard, new Vector3(0, -0.6f, 0), Vector3.one);
             hazard.AddComponent<T>();
             return hazard;
         }

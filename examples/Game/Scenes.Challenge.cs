@@ -62,7 +62,7 @@ namespace Game
             GameObject patrol = Put("Patrol", 20, 0, 10);
             patrol.AddComponent<Animator>();
             patrol.AddComponent<NavMeshAgent>();
-            patrol.AddComponent(typeof(EnemyController).Assembly.GetType("Assets.Scripts.Patrol"));
+            patrol.AddComponent<Patrol>();
             patrol.SetActive(false);
             Put("PatrolPoint1", 20, 0, 10);
             Put("PatrolPoint2", 30, 0, 10);

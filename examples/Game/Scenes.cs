@@ -64,13 +64,12 @@ namespace Game
         }
 
         /* (Camera) "Main Camera": the camera that Camera.main finds and the Cinemachine brain the player asks for its view */
-        public static GameObject MainCamera()
+        public static void MainCamera()
         {
             GameObject camera = Make("Main Camera", null, "MainCamera");
             camera.AddComponent<Camera>();
             camera.AddComponent<CinemachineBrain>();
             camera.transform.position = new Vector3(0, 3, -6);
-            return camera;
         }
 
         /* (Gameplay) What every gameplay scene holds: the canvas (Die/DieMenu, UI/Health), the in-game menu with its
@@ -134,7 +133,7 @@ namespace Game
         }
 
         /* (Audio) The AudioManager with every sound the scripts play, routed to the mixer's "Effect" group */
-        public static AudioManager Audio()
+        public static void Audio()
         {
             AudioManager audio = Make("AudioManager").AddComponent<AudioManager>();
             audio.audioMixer = Mixer();
@@ -151,7 +150,6 @@ namespace Game
                     loop = names[i] == "Run"
                 };
             }
-            return audio;
         }
 
         // the game's mixer asset, shared by the menus and the gameplay scenes
