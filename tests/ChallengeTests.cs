@@ -1,7 +1,6 @@
 // Challenge levels (job 15) and enemies (job 21) in the host's challenge scenes.
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts;
 using Cinemachine;
 using TMPro;
 using UnityEngine;
@@ -105,17 +104,12 @@ namespace Tests
             Assert.True(enemy.transform.GetChild(0).gameObject.activeSelf);
             Assert.True(UnityHost.RunUntil(() => enemy == null, 1.5f));
 
-            // nothing calls Patrol's SetPath and StartEnemy: they are its start
+            // the level's patrol walks its two points in turn
             GameObject patrolObject = Play.Find("Patrol");
-            Patrol patrol = patrolObject.GetComponent<Patrol>();
-            Transform[] points = { Play.Find("PatrolPoint1").transform, Play.Find("PatrolPoint2").transform };
-            patrol.SetPath(points);
-            patrol.StartEnemy();
-            patrolObject.SetActive(true);
-            NavMeshAgent walker = patrolObject.GetComponent<NavMeshAgent>();
-            foreach (Transform point in new[] { points[1], points[0], points[1] })
+            foreach (string point in new[] { "PatrolPoint2", "PatrolPoint1", "PatrolPoint2" })
             {
-                Assert.True(UnityHost.RunUntil(() => walker.destination == point.position, 4));
+                Vector3 position = Play.Find(point).transform.position;
+                Assert.True(UnityHost.RunUntil(() => Vector3.Distance(patrolObject.transform.position, position) < 0.5f, 6));
             }
             Play.Command("press Space");
             Assert.True(patrolObject.GetComponent<Animator>().GetBool("Attack"));

@@ -130,10 +130,11 @@ namespace Tests
 
             Play.Command("click CharacterMenu PreviousCharacter", "click CharacterMenu NextCharacter");
             Assert.Equal(1, PlayerPrefs.GetInt("currentCharacter"));
-            Quaternion before = Play.Find("CharacterMenu/Character2").transform.rotation;
-            UnityHost.SetMouse(new Vector3(100, 100, 0), true);
-            UnityHost.Run(0.2f);
-            Assert.NotEqual(before, Play.Find("CharacterMenu/Character2").transform.rotation);
+            Transform shown = Play.Find("CharacterMenu/Character2").transform;
+            Play.Command("hold Mouse=100,100 0.5");
+            float towardsLeft = shown.forward.x;
+            Play.Command("hold Mouse=1800,100 0.5");
+            Assert.True(towardsLeft < 0 && shown.forward.x > 0);
         }
 
         [Fact]
@@ -177,6 +178,10 @@ namespace Tests
             mixer.GetFloat("effectVolume", out float effect);
             mixer.GetFloat("masterVolume", out float master);
             Assert.Equal((-20f, -10f, -80f), (music, effect, master));
+            // back in the menu from a level, still muted: the toggle shows it
+            Play.Command("click MainMenu PlayGame Challenge Level 1", "wait 0.1", "click InGameMenu ReturnToMain", "wait 0.1");
+            Assert.Equal("Menu", Scene);
+            Assert.True(Play.Find("AudioMenu/Mute").GetComponent<Toggle>().isOn);
             Play.Command("click AudioMenu SetMute false");
             mixer.GetFloat("masterVolume", out master);
             Assert.Equal(0f, master);

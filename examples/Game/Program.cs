@@ -82,7 +82,8 @@ namespace Game
             return true;
         }
 
-        /* (Show) Prints the active scene, the texts of active UI, and in gameplay the player's position, health and coins */
+        /* (Show) Prints the active scene, the texts and toggles of active UI, in gameplay the player's position, health and
+           coins and each patrol's position, and in the character menu the shown character's facing */
         public static void Show()
         {
             Console.WriteLine("Scene: " + SceneManager.GetActiveScene().name);
@@ -90,17 +91,36 @@ namespace Game
             {
                 Console.WriteLine("  " + Path(obj.transform) + ": " + text);
             }
+            foreach (Toggle toggle in UnityEngine.Object.FindObjectsOfType<Toggle>())
+            {
+                Console.WriteLine("  " + Path(toggle.transform) + ": " + (toggle.isOn ? "on" : "off"));
+            }
             GameObject player = GameObject.FindGameObjectWithTag("Player");
             if (player != null)
             {
                 Console.WriteLine("  Player at " + player.transform.position + ", health " + HealthSystem.health + ", coins " + PlayerPrefs.GetInt("coins"));
+            }
+            foreach (Assets.Scripts.Patrol patrol in UnityEngine.Object.FindObjectsOfType<Assets.Scripts.Patrol>())
+            {
+                Console.WriteLine("  " + patrol.name + " at " + patrol.transform.position);
+            }
+            CharacterMenu characters = UnityEngine.Object.FindObjectOfType<CharacterMenu>();
+            if (characters != null)
+            {
+                Transform shown = characters.characters[characters.currentCharacter].transform;
+                Console.WriteLine("  " + shown.name + " facing " + shown.forward);
             }
         }
 
         static void Feed(string name, bool held)
         {
             int equals = name.IndexOf('=');
-            if (equals > 0)
+            if (name.StartsWith("Mouse="))
+            {
+                string[] point = name.Substring(equals + 1).Split(',');
+                UnityHost.SetMouse(new Vector3(Number(point[0]), Number(point[1]), 0), held);
+            }
+            else if (equals > 0)
             {
                 UnityHost.SetAxis(name.Substring(0, equals), held ? Number(name.Substring(equals + 1)) : 0f);
             }

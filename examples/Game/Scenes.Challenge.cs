@@ -10,8 +10,8 @@ namespace Game
     public static partial class Scenes
     {
         /* (Challenge) Start, checkpoint, lethal spikes, coin, powerup spawner, hazard, camera zone, end point, the level's
-           follower spawner (by (level - 1) % 5) and a patrol enemy that nothing starts; the floor (top y = 0) reaches the
-           followers' start points */
+           follower spawner (by (level - 1) % 5) and a patrol enemy walking between its two points; the floor (top y = 0)
+           reaches the followers' start points */
         static void Challenge(int level)
         {
             GameObject canvas = Gameplay("ChallengLevelCanvas");
@@ -62,10 +62,9 @@ namespace Game
             GameObject patrol = Put("Patrol", 20, 0, 10);
             patrol.AddComponent<Animator>();
             patrol.AddComponent<NavMeshAgent>();
-            patrol.AddComponent<Patrol>();
-            patrol.SetActive(false);
-            Put("PatrolPoint1", 20, 0, 10);
-            Put("PatrolPoint2", 30, 0, 10);
+            Patrol walk = patrol.AddComponent<Patrol>();
+            walk.SetPath(new[] { Put("PatrolPoint1", 20, 0, 10).transform, Put("PatrolPoint2", 30, 0, 10).transform });
+            walk.StartEnemy();
         }
     }
 }

@@ -55,6 +55,7 @@ namespace Game
             AudioMenu audio = Make("AudioMenu").AddComponent<AudioMenu>();
             audio.audioMixer = Mixer();
             audio.muteToggle = Make("Mute", audio.gameObject).AddComponent<Toggle>();
+            audio.muteToggle.isOn = true;   // as the scene's toggle starts: AudioMenu.Start switches it off unless muted
             audio.musicSlider = Volume("Music", audio.gameObject);
             audio.effectSlider = Volume("Effect", audio.gameObject);
 
