@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Assets.Scripts;
+using TileGeneratorSubSystem;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -42,12 +44,38 @@ namespace Tests
             Assert.Equal(Vector3.zero, tiles.Single(t => t.name == "End(Clone)").position);
             Assert.Equal(new Vector3(40, 0, 40), tiles.Single(t => t.name == "Start(Clone)").position);
             Assert.Equal(23, tiles.Count(t => t.name == $"tile: {t.position.x / 10}, {t.position.z / 10}"));
+            // every two neighbouring tiles agree on their shared side: floor meets floor, wall meets wall
+            Dictionary<(float, float), string> pieces = tiles.SelectMany(t => t.Cast<Transform>())
+                .Where(p => p.name == "Wall(Clone)" || p.name == "Floor(Clone)").ToDictionary(p => (p.position.x, p.position.z), p => p.name);
+            foreach (var ((x, z), piece) in pieces)
+            {
+                if ((x - 4.5f) % 10 == 0 && pieces.TryGetValue((x + 1, z), out string right))
+                {
+                    Assert.Equal(piece, right);
+                }
+                if ((z - 4.5f) % 10 == 0 && pieces.TryGetValue((x, z + 1), out string top))
+                {
+                    Assert.Equal(piece, top);
+                }
+            }
             Assert.True(UnityHost.NavMeshBuilt);
             Assert.Equal("InfiniteMode", SceneManager.GetActiveScene().name);
             Assert.False(SceneManager.GetSceneByName("Loader").IsValid());
             Assert.True(Play.Find("Timer").activeSelf);
             UnityHost.Step();
             Assert.Equal(3, Object.FindObjectsOfType<EnemyController>().Count(e => e.state is EnemyCruiseState));
+
+            // every entry of LevelBuilder's tile table opens the sides of its index, Top + 2 Right + 4 Bottom + 8 Left
+            // (the maze above rarely holds the indices 3, 4 and 8)
+            var table = (Dictionary<int, LevelBuilder.TileInfo>)typeof(LevelBuilder).GetField("tiles", BindingFlags.Instance | BindingFlags.NonPublic)
+                .GetValue(Object.FindObjectOfType<LevelBuilder>());
+            TileGenerator generator = new TileGenerator(10, 10, 3);
+            foreach (var (index, tile) in table)
+            {
+                generator.CreateTile(tile.Type, tile.Rotation, false);
+                int[,] t = generator.layout;
+                Assert.Equal(index, (t[5, 9] >= 0 ? 1 : 0) + (t[9, 5] >= 0 ? 2 : 0) + (t[5, 0] >= 0 ? 4 : 0) + (t[0, 5] >= 0 ? 8 : 0));
+            }
         }
 
         [Fact]

@@ -115,7 +115,9 @@ namespace Tests
             UnityHost.Step();
             Assert.True(Active("CharacterMenu/Character1"));
             Assert.False(Active("CharacterMenu/Buy1"));
-            Play.Command("click CharacterMenu NextCharacter", "click CharacterMenu purchase", "wait 0.02");
+            Play.Command("click CharacterMenu PreviousCharacter");   // Character 7, not bought: Character 1 stays selected
+            Assert.Equal(0, PlayerPrefs.GetInt("currentCharacter", -2));
+            Play.Command("click CharacterMenu NextCharacter", "click CharacterMenu NextCharacter", "click CharacterMenu purchase", "wait 0.02");
             Assert.False(Active("CharacterMenu/Character1"));
             Assert.True(Active("CharacterMenu/Character2") && Active("CharacterMenu/Name2") && Active("CharacterMenu/Buy2"));
             Assert.Equal("1000000", PlayerPrefs.GetString("charArray"));

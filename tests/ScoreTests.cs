@@ -44,6 +44,8 @@ namespace Tests
                 GameObject player = Play.Player;
                 UnityEngine.Object.Instantiate(Game.Prefabs.coin, player.transform.position + Vector3.up, Quaternion.identity);
                 Assert.True(UnityHost.RunUntil(() => Text("Canvas/UI/Score").text == "10", 1));
+                UnityHost.Click(UnityEngine.Object.FindObjectOfType<EnemyController>().gameObject, "JumpedOn");   // a stomp with the kill powerup
+                Assert.True(UnityHost.RunUntil(() => Text("Canvas/UI/Score").text == "60", 1));
                 Assert.Matches(@"^0:\d\.\d\d$", Text("Canvas/UI/Time").text);
                 Assert.Equal("Loading Scores...", Text("ContinueMenu/Highscores/Title").text);
 
@@ -51,11 +53,11 @@ namespace Tests
                 Assert.True(UnityHost.RunUntil(() => Text("DieMenu/Highscores/Title").text == "Leaderboard", 5));
                 Assert.True(Play.Find("Canvas/Die/DieMenu").activeInHierarchy && Time.timeScale == 0);
                 Assert.Equal(new[] { "Ann", "Cid", "Bob" }, Rows("Canvas/Die/DieMenu"));
-                Assert.Equal(new[] { "1", "40", Color.yellow.ToString() },
+                Assert.Equal(new[] { "1", "60", Color.yellow.ToString() },
                     new[] { Text("DieMenu/Highscores/Row1/Rank").text, Text("DieMenu/Highscores/Row1/Score").text, Text("DieMenu/Highscores/Row1/Name").color.ToString() });
                 Assert.NotEqual(Color.yellow, Text("DieMenu/Highscores/Row2/Name").color);
-                Assert.Contains(new LeaderboardEntry("Ann", 10), await LeaderboardClient.GetScores("InfiniteMode"));
-                Assert.Equal(10, LeaderboardSystem.LoadLocal()["InfiniteMode"]["Ann"]);
+                Assert.Contains(new LeaderboardEntry("Ann", 60), await LeaderboardClient.GetScores("InfiniteMode"));
+                Assert.Equal(60, LeaderboardSystem.LoadLocal()["InfiniteMode"]["Ann"]);
 
                 SceneManager.LoadScene("NetworkTest");
                 UnityHost.RunUntil(() => Task.Run(() => LeaderboardClient.GetScores("Infinite")).Result.Count > 0, 5);
