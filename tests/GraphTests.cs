@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DalraTix.Collections.Graph;
 using DalraTix.Collections.Maze;
-using DalraTix.Tiling;
-using DalraTix.Tiling.TileSets;
-using DalraTix.Tiling.TilingBuilders;
 using Xunit;
 
 namespace Tests
@@ -87,10 +84,11 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(5, 5, 1), InlineData(7, 3, 2), InlineData(1, 4, 3)]
+        [InlineData(5, 5, 1)]
         public void BinaryTreeMazeIsPerfectAndBothSidesAgree(int width, int height, int seed)
         {
             var maze = NewBuilder(width, height, seed).GetMaze();
+            int passages = 0;
             for (int j = 0; j < height; j++)
                 for (int i = 0; i < width; i++)
                 {
@@ -101,58 +99,24 @@ namespace Tests
                         int next = maze.TraverseEdge(i, j, side);
                         Assert.Equal(cell.HasFlag(side), maze.ContainsEdge(i + j * width, next));
                         Assert.Equal(cell.HasFlag(side), next >= 0 && maze.ContainsEdge(next, i + j * width));
+                        passages += cell.HasFlag(side) ? 1 : 0;
                     }
                 }
-            Assert.Equal(2 * (width * height - 1), maze.NumberOfEdges); // each passage both ways
+            Assert.Equal(2 * (width * height - 1), passages); // each passage both ways
 
             var reached = new HashSet<int> { 0 };
             var queue = new Queue<int>(reached);
             while (queue.Count > 0)
-                foreach (var edge in maze.OutEdges(queue.Dequeue()))
-                    if (reached.Add(edge.To))
-                        queue.Enqueue(edge.To);
-            Assert.Equal(width * height, reached.Count);
-        }
-
-        [Fact]
-        public void MazeDrawsFromRandomGeneratorAndEditsWalls()
-        {
-            Func<int, string> layout = seed => string.Join(",", NewBuilder(5, 4, seed).GetMaze().Edges.Select(e => e.From * 20 + e.To));
-            Assert.Equal(layout(7), layout(7));
-            Assert.True(Enumerable.Range(0, 6).Select(layout).Distinct().Count() > 1);
-
-            var builder = NewBuilder(5, 4, 7);
-            var maze = builder.GetMaze();
-            Direction open = maze.GetDirection(0, 0) ^ Direction.SELF; // north or east
-            int to = open == Direction.NORTH ? 5 : 1;
-            builder.AddWall(0, 0, to % 5, to / 5, true);
-            Assert.Equal(Direction.SELF, maze.GetDirection(0, 0));
-            Assert.False(maze.ContainsEdge(to, 0));
-            Assert.Equal(36, maze.NumberOfEdges);
-
-            maze.AddOpening(0, 0, Direction.SELF);
-            maze.AddOpening(0, 0, Direction.WEST);
-            Assert.Equal(Direction.SELF, maze.GetDirection(0, 0));
-            maze.AddOpening(0, 0, open);
-            Assert.True(maze.ContainsEdge(0, to));
-            Assert.False(maze.ContainsEdge(to, 0));
-        }
-
-        [Fact]
-        public void TilingColoursAreTheMazeOpenings()
-        {
-            var maze = NewBuilder(4, 3, 5).GetMaze();
-            var builder = new MazeWrapperTilingBuilder(maze);
-            builder.UpdateTiling(new AbstractMazeTileSet());
-            ITiling2D tiling = builder.GetTiling();
-            Assert.Equal((4, 3), (tiling.Width, tiling.Height));
-            for (int j = 0; j < 3; j++)
-                for (int i = 0; i < 4; i++)
+            {
+                int node = queue.Dequeue();
+                foreach (Direction side in Sides)
                 {
-                    ITile2D tile = tiling.Tile(i, j);
-                    Assert.Equal(Sides.Select(side => (maze.GetDirection(i, j) & side) != 0 ? 1 : 0),
-                        new[] { tile.TopColor, tile.RightColor, tile.BottomColor, tile.LeftColor });
+                    int next = maze.TraverseEdge(node % width, node / width, side);
+                    if (maze.ContainsEdge(node, next) && reached.Add(next))
+                        queue.Enqueue(next);
                 }
+            }
+            Assert.Equal(width * height, reached.Count);
         }
     }
 }

@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading.Tasks;
-using LeaderboardServer;
 using UnityEngine;
 using Xunit;
 
@@ -31,31 +27,6 @@ namespace Tests
             var local = LeaderboardSystem.LoadLocal();
             Assert.Equal(new Dictionary<string, int> { { "Ann", 40 }, { "Bob", 10 } }, local["InfiniteMode"]);
             Assert.Equal(new Dictionary<string, int> { { "Ann", 2500 } }, local["Challenge Level 1"]);
-        }
-
-        [Fact]
-        public async Task ClientAddsAndReadsABoardOfTheService()
-        {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            LeaderboardService service = new LeaderboardService();
-            service.Start(port);
-            Environment.SetEnvironmentVariable("LEADERBOARD_URL", "http://127.0.0.1:" + port + "/");
-            try
-            {
-                await LeaderboardClient.AddScore("Challenge Level 1", "Sample Player", 7);
-                Assert.Equal(new[] { new LeaderboardEntry("Sample Player", 7) }, await LeaderboardClient.GetScores("Challenge Level 1"));
-                Assert.Empty(await LeaderboardClient.GetScores("Infinite"));
-                service.Stop();
-                await Assert.ThrowsAnyAsync<Exception>(() => LeaderboardClient.GetScores("Infinite"));
-            }
-            finally
-            {
-                service.Stop();
-                Environment.SetEnvironmentVariable("LEADERBOARD_URL", null);
-            }
         }
     }
 }

@@ -89,7 +89,10 @@ public class InfiniteModeGameManager : MonoBehaviour
     /* (UnloadLoader) Unloads the loader created at the begining of the generation process, and turns on the UI (Health, Coins, Time) */
     public void UnloadLoader()
     {
-        if (loader != null) SceneManager.UnloadSceneAsync(loader.gameObject.scene);
+        if (loader != null)
+        {
+            SceneManager.UnloadSceneAsync(loader.gameObject.scene);
+        }
         canvas.SetActive(true);
         timer.SetActive(true);
     }

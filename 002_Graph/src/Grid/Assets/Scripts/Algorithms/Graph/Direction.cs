@@ -8,7 +8,13 @@ namespace DalraTix.Collections.Graph
         N = 0x1 << 2,
         E = 0x1 << 1,
         S = 0x1,
-        NONE = None, NORTH = N, EAST = E, SOUTH = S, WEST = W, SELF = 0x1 << 5, ALL = N | E | S | W,
+        NONE = None,
+        NORTH = N,
+        EAST = E,
+        SOUTH = S,
+        WEST = W,
+        SELF = 0x1 << 5,
+        ALL = N | E | S | W,
         Undefined = 0x1 << 4
     }
 

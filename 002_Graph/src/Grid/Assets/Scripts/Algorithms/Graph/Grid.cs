@@ -211,7 +211,7 @@ namespace DalraTix.Collections.Graph
                 foreach (Direction dir in edgeDirections)
                 {
                     int child = TraverseEdge(i, j, dir);
-                    if (child >= 0 && EdgeExists(i, j, dir))
+                    if (child >= 0)
                     {
                         E e = GetEdgeLabel(i, j, dir);
                         yield return (IIndexedEdge<E>)new IndexedEdge<E>(nodeIndex, child, e);

@@ -4,7 +4,7 @@ using DalraTix.Collections.Graph;
 namespace DalraTix.Collections.Maze
 {
     /// <summary>
-    /// A Grid whose edges are the open passages: each cell records its own open sides,
+    /// A Grid whose edges (EdgeExists, ContainsEdge) are the open passages: each cell records its own open sides,
     /// and an edge leaves a cell through a side that cell has open.
     /// </summary>
     public class Maze<N, E> : Grid<N, E>, IMaze

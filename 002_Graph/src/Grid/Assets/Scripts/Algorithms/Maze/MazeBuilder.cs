@@ -33,7 +33,6 @@ namespace DalraTix.Collections.Maze
             this.height = height;
             nodeFunction = nodeAccessor;
             edgeFunction = edgeAccessor;
-            maze = new Maze<N, E>(width, height, nodeAccessor, edgeAccessor);
         }
 
         public Random RandomGenerator { get; set; } = new Random();

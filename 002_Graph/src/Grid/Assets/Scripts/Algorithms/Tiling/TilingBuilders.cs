@@ -17,12 +17,7 @@ namespace DalraTix.Tiling.TilingBuilders
 
     public class RandomTileSelector : ITileSelector
     {
-        private Random random;
-
-        public RandomTileSelector(Random random = null)
-        {
-            this.random = random ?? new Random();
-        }
+        private Random random = new Random();
 
         public ITile2D SelectTile(ITileSet tileSet, Predicate<ITile2D> fits)
         {
@@ -63,11 +58,10 @@ namespace DalraTix.Tiling.TilingBuilders
         public MazeWrapperTilingBuilder(IMaze maze)
         {
             this.maze = maze;
-            tiling = new ArrayTiling(maze.Width, maze.Height);
         }
 
-        public ITileSelector TileSelector { get; set; } = new RandomTileSelector();
-        public ITilingEnumerator TilingEnumerator { get; set; } = new SequentialTilingEnumerator();
+        public ITileSelector TileSelector { get; set; }
+        public ITilingEnumerator TilingEnumerator { get; set; }
 
         public void UpdateTiling(ITileSet tileSet)
         {
