@@ -4,14 +4,9 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using UnityEngine.ResourceManagement.AsyncOperations;
 
-namespace UnityEngine.ResourceManagement
-{
-    internal static class Namespace { }   // the scripts name this namespace in a using directive
-}
-
 namespace UnityEngine.ResourceManagement.AsyncOperations
 {
-    public enum AsyncOperationStatus { None, Succeeded, Failed }
+    public enum AsyncOperationStatus { Succeeded, Failed }
 
     // A class rather than Unity's struct; yield it in a coroutine, await .Task or add to Completed.
     public sealed class AsyncOperationHandle<TObject> : IOp

@@ -7,9 +7,7 @@ namespace Cinemachine;
 public interface ICinemachineCamera
 {
     string Name { get; }
-    int Priority { get; set; }
     Transform LookAt { get; set; }
-    Transform Follow { get; set; }
     GameObject VirtualCameraGameObject { get; }
 }
 
@@ -58,7 +56,6 @@ public class CinemachineTransposer : CinemachineComponentBase
 [Serializable]
 public struct AxisState
 {
-    public float Value;
     public string m_InputAxisName;
 }
 

@@ -13,7 +13,6 @@ public sealed class GameObject : Object
     internal SceneData sceneData;   // the root's scene, shared by the whole subtree; null = asset realm (prefab)
     internal bool active = true;
 
-    public GameObject() : this("New Game Object") { }
     public GameObject(string name) : this(name, SceneManager.ForNewObject()) { }
     internal GameObject(string name, SceneData scene)
     {
@@ -25,7 +24,6 @@ public sealed class GameObject : Object
     }
 
     public Transform transform { get; }
-    public GameObject gameObject => this;
     public string tag { get; set; } = "Untagged";
     public Scene scene => new(sceneData);
     public bool activeSelf => active;
@@ -66,8 +64,6 @@ public sealed class GameObject : Object
         foreach (var c in components) if (c is T t) return t;
         return default;
     }
-    public Component GetComponent(Type type) => components.Find(type.IsInstanceOfType);
-    public T[] GetComponents<T>() => components.OfType<T>().ToArray();
     public T GetComponentInChildren<T>(bool includeInactive = false)
     {
         var r = new List<T>();
@@ -105,9 +101,6 @@ public class Component : Object
     public string tag { get => go.tag; set => go.tag = value; }
     public bool CompareTag(string t) => go.CompareTag(t);
     public T GetComponent<T>() => go.GetComponent<T>();
-    public Component GetComponent(Type type) => go.GetComponent(type);
-    public T[] GetComponents<T>() => go.GetComponents<T>();
-    public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
     public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
 
     // engine hook: the component became active (awoken, re-activated or enabled)

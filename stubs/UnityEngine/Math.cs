@@ -37,7 +37,6 @@ public struct Vector3 : IEquatable<Vector3>
     public float sqrMagnitude => x * x + y * y + z * z;
     public float magnitude => MathF.Sqrt(sqrMagnitude);
     public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-    public void Normalize() => this = normalized;
 
     public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
     public static Vector3 Cross(Vector3 a, Vector3 b) => new(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
@@ -63,7 +62,7 @@ public struct Vector3 : IEquatable<Vector3>
 }
 
 [Serializable]
-public struct Quaternion : IEquatable<Quaternion>
+public struct Quaternion
 {
     public float x, y, z, w;
     public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
@@ -110,16 +109,11 @@ public struct Quaternion : IEquatable<Quaternion>
 
     public static Quaternion operator *(Quaternion a, Quaternion b) => From(a.Num * b.Num);
     public static Vector3 operator *(Quaternion q, Vector3 v) => Vector3.From(N.Vector3.Transform(v.Num, q.Num));
-    public static bool operator ==(Quaternion a, Quaternion b) => N.Quaternion.Dot(a.Num, b.Num) > 0.999999f;
-    public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
-    public bool Equals(Quaternion o) => Num == o.Num;
-    public override bool Equals(object o) => o is Quaternion q && Equals(q);
-    public override int GetHashCode() => Num.GetHashCode();
     public override string ToString() => $"({Mathf.F(x, 5)}, {Mathf.F(y, 5)}, {Mathf.F(z, 5)}, {Mathf.F(w, 5)})";
 }
 
 [Serializable]
-public struct Color : IEquatable<Color>
+public struct Color
 {
     public float r, g, b, a;
     public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
@@ -127,11 +121,6 @@ public struct Color : IEquatable<Color>
     public static Color black => new(0, 0, 0);
     public static Color gray => new(0.5f, 0.5f, 0.5f);
     public static Color yellow => new(1, 0.921568632f, 0.0156862754f);
-    public static bool operator ==(Color x, Color y) => x.Equals(y);
-    public static bool operator !=(Color x, Color y) => !x.Equals(y);
-    public bool Equals(Color o) => r == o.r && g == o.g && b == o.b && a == o.a;
-    public override bool Equals(object o) => o is Color c && Equals(c);
-    public override int GetHashCode() => HashCode.Combine(r, g, b, a);
     public override string ToString() => $"RGBA({Mathf.F(r, 3)}, {Mathf.F(g, 3)}, {Mathf.F(b, 3)}, {Mathf.F(a, 3)})";
 }
 

@@ -39,10 +39,8 @@ public static class PlayerPrefs
 {
     internal static readonly Dictionary<string, object> values = new();
     public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-    public static float GetFloat(string key, float defaultValue = 0) => values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
     public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
     public static void SetInt(string key, int value) => values[key] = value;
-    public static void SetFloat(string key, float value) => values[key] = value;
     public static void SetString(string key, string value) => values[key] = value;
     public static void DeleteAll() => values.Clear();
 }
@@ -103,41 +101,26 @@ public class Animator : Behaviour
         }
     }
     float Get(int id) => values.TryGetValue(id, out var v) ? v : 0;
-    public void SetFloat(string name, float value) => values[StringToHash(name)] = value;
-    public void SetFloat(int id, float value) => values[id] = value;
-    public float GetFloat(string name) => Get(StringToHash(name));
-    public float GetFloat(int id) => Get(id);
     public void SetInteger(string name, int value) => values[StringToHash(name)] = value;
-    public void SetInteger(int id, int value) => values[id] = value;
     public int GetInteger(string name) => (int)Get(StringToHash(name));
-    public int GetInteger(int id) => (int)Get(id);
     public void SetBool(string name, bool value) => values[StringToHash(name)] = value ? 1 : 0;
     public void SetBool(int id, bool value) => values[id] = value ? 1 : 0;
     public bool GetBool(string name) => Get(StringToHash(name)) != 0;
-    public bool GetBool(int id) => Get(id) != 0;
-    public void SetTrigger(string name) => SetBool(name, true);
     public void SetTrigger(int id) => SetBool(id, true);
 }
 
 public class ParticleSystem : Component
 {
-    bool playing;
-    public bool isPlaying => playing && gameObject.activeInHierarchy;
-    public void Play() => playing = true;
-    public void Stop() => playing = false;
 }
 
 public class Material : Object
 {
-    public Color color = Color.white;
     public Material(string name) { this.name = name; }
 }
 
 // bounds: a unit box scaled by the transform (as a unit mesh would be).
 public class Renderer : Component
 {
-    [SerializeField] bool m_Enabled = true;
-    public bool enabled { get => m_Enabled; set => m_Enabled = value; }
     public Material material;
     public Bounds bounds => Physics.WorldBox(transform, new Bounds(Vector3.zero, Vector3.one));
 }

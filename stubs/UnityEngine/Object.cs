@@ -140,5 +140,4 @@ public sealed class RangeAttribute : Attribute
 public sealed class CreateAssetMenuAttribute : Attribute
 {
     public string menuName { get; set; }
-    public string fileName { get; set; }
 }

@@ -7,7 +7,7 @@ using UnityEngine.AI;
 namespace UnityEngine;
 
 [Flags] public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
-public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+public enum ForceMode { Force = 0, Impulse = 1, Acceleration = 5 }
 
 public class Collider : Component
 {
@@ -79,7 +79,6 @@ public struct RaycastHit
     public Vector3 point, normal;
     public float distance;
     public Collider collider;
-    public Transform transform => collider?.transform;
 }
 
 public class ControllerColliderHit

@@ -14,18 +14,13 @@ internal sealed class SceneData
     public readonly List<GameObject> roots = new();
 }
 
-public struct Scene : IEquatable<Scene>
+public struct Scene
 {
     internal readonly SceneData d;
     internal Scene(SceneData d) { this.d = d; }
     public string name => d?.name;
     public int buildIndex => d?.index ?? -1;
     public bool IsValid() => d != null && d.loaded;
-    public static bool operator ==(Scene a, Scene b) => a.d == b.d;
-    public static bool operator !=(Scene a, Scene b) => a.d != b.d;
-    public bool Equals(Scene o) => d == o.d;
-    public override bool Equals(object o) => o is Scene s && Equals(s);
-    public override int GetHashCode() => d?.GetHashCode() ?? 0;
     public override string ToString() => name ?? "(invalid scene)";
 }
 
@@ -56,7 +51,6 @@ public static class SceneManager
     public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => Queue(Check(sceneBuildIndex), mode, false);
     // progress rises 0.3, 0.6, 0.9 over three frames, then the scene loads and isDone
     public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => Queue(IndexOf(sceneName), mode, true);
-    public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => Queue(Check(sceneBuildIndex), mode, true);
 
     public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
     public static AsyncOperation UnloadSceneAsync(Scene scene)

@@ -73,8 +73,6 @@ public class Transform : Component, IEnumerable
     public Vector3 lossyScale { get { Clean(); return ws; } }
     public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
     public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-    public Vector3 right => rotation * Vector3.right;
-    public Vector3 up => rotation * Vector3.up;
 
     public Vector3 TransformPoint(Vector3 v) => Vector3.From(N.Vector3.Transform(v.Num, World));
     public Vector3 InverseTransformPoint(Vector3 v) =>
@@ -90,7 +88,6 @@ public class Transform : Component, IEnumerable
         else rotation = (q * rotation).Normalized;
     }
     public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z), relativeTo);
-    public void LookAt(Transform target) => LookAt(target.position);
     public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
     public void LookAt(Vector3 worldPosition, Vector3 worldUp)
     {
