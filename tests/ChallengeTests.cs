@@ -65,6 +65,8 @@ namespace Tests
             Assert.Equal("Challenge Level 2", LoadingData.sceneToLoad);
             Assert.Equal(1, Time.timeScale);
             Assert.Contains("Scene loaded: Loader", Play.Log);
+            Assert.True(UnityHost.RunUntil(() => Play.Log.Contains("Scene loaded: Challenge Level 2"), 1));
+            Assert.Empty(Play.StaleHandlers());
         }
 
         [Fact]
@@ -113,6 +115,12 @@ namespace Tests
             }
             Play.Command("press Space");
             Assert.True(patrolObject.GetComponent<Animator>().GetBool("Attack"));
+
+            // an enemy jumped on inside the camera zone gives the view back
+            GameObject inZone = Object.Instantiate(Game.Prefabs.enemy, new Vector3(15, 0, 30), Quaternion.identity);
+            Assert.True(UnityHost.RunUntil(() => brain.ActiveVirtualCamera.Name == "Camera2", 1));
+            UnityHost.Click(inZone, "JumpedOn");
+            Assert.True(UnityHost.RunUntil(() => brain.ActiveVirtualCamera.Name == "View", 1));
         }
     }
 }

@@ -70,8 +70,8 @@ namespace Tests
             grid.WrapHorizontal = true;
             var transpose = grid.Transpose();
             Assert.Equal(Sorted(grid.Parents(4)), Sorted(transpose.Neighbors(4)));
-            Assert.Equal(grid.Edges.Select(e => (e.To, e.From)).OrderBy(e => e),
-                transpose.Edges.Select(e => (e.From, e.To)).OrderBy(e => e));
+            Assert.Equal(grid.Edges.Select(e => (e.To, e.From, e.Value)).OrderBy(e => e),
+                transpose.Edges.Select(e => (e.From, e.To, e.Value)).OrderBy(e => e));
         }
 
         private static IMazeBuilder<int, int> NewBuilder(int width, int height, int seed)

@@ -58,11 +58,11 @@ namespace Tests
                     Assert.Equal(piece, top);
                 }
             }
-            Assert.True(UnityHost.NavMeshBuilt);
             Assert.Equal("InfiniteMode", SceneManager.GetActiveScene().name);
             Assert.False(SceneManager.GetSceneByName("Loader").IsValid());
             Assert.True(Play.Find("Timer").activeSelf);
             UnityHost.Step();
+            Assert.True(UnityHost.NavMeshBuilt);   // once the start and end tiles stand
             Assert.Equal(3, Object.FindObjectsOfType<EnemyController>().Count(e => e.state is EnemyCruiseState));
 
             // every entry of LevelBuilder's tile table opens the sides of its index, Top + 2 Right + 4 Bottom + 8 Left
@@ -92,12 +92,14 @@ namespace Tests
             Assert.Equal(0, Time.timeScale);
             Assert.True(oldTile == null);
             Assert.True(UnityHost.RunUntil(() => Tiles().Length == 25, 1));
+            Assert.True(UnityHost.RunUntil(() => Object.FindObjectsOfType<EnemyController>().Count(e => e.state is EnemyCruiseState) == 3, 1));
 
             LevelBuilder builder = Object.FindObjectOfType<LevelBuilder>();
             Play.Log.Clear();
             Play.Command("click InGameMenu Continue");
             LoadMaze();
             Assert.True(builder == null);
+            Assert.Empty(Play.StaleHandlers());
             Assert.Contains("Scene loaded: Loader", Play.Log);
             Assert.Equal(25, Tiles().Length);
             Assert.Equal(new Vector3(40, 0, 40), Play.Player.transform.position);

@@ -90,6 +90,10 @@ namespace Tests
             Transform block = module.Cast<Transform>().Single(item => item.name == "Block(Clone)");
             Assert.Equal(new Vector3(1, 1, 3), block.localScale);
             Assert.True(block.GetComponent<BoxCollider>().bounds.size == new Vector3(3, 1, 1));
+
+            SceneManager.LoadScene("Menu");
+            UnityHost.Step();
+            Assert.Empty(Play.StaleHandlers());
         }
     }
 }

@@ -17,17 +17,21 @@ namespace Tests
         public void CreateMazeTilesEachCellByItsOpenings()
         {
             MazeCreator creator = new MazeCreator();
-            ITiling2D tiling = creator.CreateMaze(5, 5, 0.15, 20);
-
-            Assert.Equal((5, 5), (tiling.Width, tiling.Height));
-            for (int i = 0; i < 5; i++)
+            // another size with every dead end carved, then as LevelBuilder asks
+            foreach (var (width, height, carved) in new[] { (6, 4, 1.0), (5, 5, 0.15) })
             {
-                for (int j = 0; j < 5; j++)
+                ITiling2D tiling = creator.CreateMaze(width, height, carved, 20);
+
+                Assert.Equal((width, height), (tiling.Width, tiling.Height));
+                for (int i = 0; i < width; i++)
                 {
-                    Direction open = creator.maze.GetDirection(i, j);
-                    ITile2D tile = tiling.Tile(i, j);
-                    Assert.Equal((Color(open, Direction.NORTH), Color(open, Direction.EAST), Color(open, Direction.SOUTH), Color(open, Direction.WEST)),
-                        (tile.TopColor, tile.RightColor, tile.BottomColor, tile.LeftColor));
+                    for (int j = 0; j < height; j++)
+                    {
+                        Direction open = creator.maze.GetDirection(i, j);
+                        ITile2D tile = tiling.Tile(i, j);
+                        Assert.Equal((Color(open, Direction.NORTH), Color(open, Direction.EAST), Color(open, Direction.SOUTH), Color(open, Direction.WEST)),
+                            (tile.TopColor, tile.RightColor, tile.BottomColor, tile.LeftColor));
+                    }
                 }
             }
 

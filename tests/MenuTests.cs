@@ -106,6 +106,7 @@ namespace Tests
             Play.Fresh("Menu");
             Play.Command("click Player LoadPlayer");
             Assert.Contains(Play.Log, line => line.StartsWith("Error: No save file in"));
+            Assert.DoesNotContain(Play.Log, line => line.Contains("Exception"));
         }
 
         [Fact]
@@ -217,6 +218,12 @@ namespace Tests
             Assert.True(Application.quitRequested);
             Assert.True(UnityHost.RunUntil(() => Scene == "Menu", 1));
             Assert.Contains("Scene loaded: Loader", Play.Log);
+
+            // a maze played after a challenge level restarts
+            Play.Command("click MainMenu PlayGame InfiniteMode");
+            Assert.True(UnityHost.RunUntil(() => Scene == "InfiniteMode", 10));
+            Play.Command("press Escape", "click InGameMenu Restart", "wait 0.02");
+            Assert.Equal(2, Play.Log.FindAll(l => l == "Scene loaded: InfiniteMode").Count);
         }
     }
 }

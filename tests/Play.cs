@@ -61,5 +61,13 @@ namespace Tests
         public static GameObject Find(string path) => UnityHost.FindAny(path);
 
         public static GameObject Player => GameObject.FindGameObjectWithTag("Player");
+
+        /* (StaleHandlers) Handlers of the level end and player death events whose script is destroyed */
+        public static IEnumerable<object> StaleHandlers() =>
+            new[] { typeof(EndLevelEventManager).GetField("RaiseLevelEnd", BindingFlags.Static | BindingFlags.NonPublic),
+                typeof(HealthSystem).GetField("PlayerDied", BindingFlags.Static | BindingFlags.NonPublic) }
+            .SelectMany(field => ((Delegate)field.GetValue(null))?.GetInvocationList() ?? new Delegate[0])
+            .Select(handler => handler.Target)
+            .Where(target => target is UnityEngine.Object script && script == null);
     }
 }

@@ -134,15 +134,20 @@ namespace Tests
             Play.Command("hold Vertical=-1 0.06", "wait 0.02");
             Assert.True(player.GetComponent<player_1_move_input>().v_move_vector.z < -0.5f);
 
-            Spawn(70, 0.1f, 26.5f);
+            player = Spawn(70, 0.1f, 26.5f);
             Transform fall = Play.Find("Fall Hazard(Clone)").transform;
             float start = Time.time;
             Assert.True(UnityHost.RunUntil(() => fall.position.y < 0, 2));
             Assert.InRange(Time.time - start, 0.95f, 1.1f);
             Assert.True(UnityHost.RunUntil(() => fall.position.y < -4.9f, 2));
             start = Time.time;
-            Assert.True(UnityHost.RunUntil(() => fall.position.y == 0.1f, 6));
+            UnityHost.Run(1);
+            Assert.Equal(-10f, fall.position.y, 1);   // no stop while the player rides it down
+            Assert.True(UnityHost.RunUntil(() => fall.position.y == 0.1f, 5));
             Assert.InRange(Time.time - start, 5f, 5.1f);
+            // stepped on once it is back, it falls again
+            player.transform.position = new Vector3(70, 0.1f, 26.5f);
+            Assert.True(UnityHost.RunUntil(() => fall.position.y < -0.5f, 2));
         }
 
         [Fact]
@@ -187,6 +192,13 @@ namespace Tests
             Assert.True(DoubleJumps());
             Assert.True(UnityHost.RunUntil(() => !effect.activeSelf, 10));
             Assert.InRange(Time.time - start, 9.9f, 10.1f);
+            Assert.False(DoubleJumps());
+
+            // another powerup taken while it lasts does not keep it for good
+            player = Spawn(46, 0.1f, 4);
+            mover = player.GetComponent<player_1_move_input>();
+            Go(player, 48, 0.1f, 4);
+            UnityHost.Run(10.5f);
             Assert.False(DoubleJumps());
         }
 

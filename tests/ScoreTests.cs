@@ -49,8 +49,12 @@ namespace Tests
                 Assert.Matches(@"^0:\d\.\d\d$", Text("Canvas/UI/Time").text);
                 Assert.Equal("Loading Scores...", Text("ContinueMenu/Highscores/Title").text);
 
+                int died = 0;
+                HealthSystem.PlayerDied += () => died++;
+                UnityEngine.Object.Instantiate(Game.Prefabs.enemy, player.transform.position + new Vector3(0.8f, 0, 0), Quaternion.identity);
                 UnityHost.Click(player, "SetZeroHealth");
                 Assert.True(UnityHost.RunUntil(() => Text("DieMenu/Highscores/Title").text == "Leaderboard", 5));
+                Assert.Equal((1, 0), (died, HealthSystem.health));   // the enemy beside the dead player hurts no more
                 Assert.True(Play.Find("Canvas/Die/DieMenu").activeInHierarchy && Time.timeScale == 0);
                 Assert.Equal(new[] { "Ann", "Cid", "Bob" }, Rows("Canvas/Die/DieMenu"));
                 Assert.Equal(new[] { "1", "60", Color.yellow.ToString() },

@@ -21,5 +21,13 @@ namespace Tests
             Assert.Equal((placerX, placerZ, placerWidth, placerDepth), (x, z, width, depth));
             Assert.True(x >= 0 && z >= 0 && x + width <= 10 && z + depth <= 10 && width > 0 && depth > 0);
         }
+
+        [Fact]
+        public void EnemyWaypointIsTheFlattestSpotNotTheLowest()
+        {
+            // (0, 0) stands level with its +x and +z neighbours, high up; (1, 1) is low, a step below its neighbours
+            int[,] heights = { { 5, 5, 5 }, { 5, 0, 1 }, { 5, 1, 0 } };
+            Assert.Equal(new Tuple<int, int>(0, 0), new GradientBasedPositionProvider().EnemyPosition(heights));
+        }
     }
 }

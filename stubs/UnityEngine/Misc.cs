@@ -118,11 +118,11 @@ public class Material : Object
     public Material(string name) { this.name = name; }
 }
 
-// bounds: a unit box scaled by the transform (as a unit mesh would be).
+// bounds: a unit box scaled by the transform (as a unit mesh would be); empty while inactive in the hierarchy, as in Unity.
 public class Renderer : Component
 {
     public Material material;
-    public Bounds bounds => Physics.WorldBox(transform, new Bounds(Vector3.zero, Vector3.one));
+    public Bounds bounds => gameObject.activeInHierarchy ? Physics.WorldBox(transform, new Bounds(Vector3.zero, Vector3.one)) : new Bounds(Vector3.zero, Vector3.zero);
 }
 
 public class MeshRenderer : Renderer { }

@@ -78,7 +78,7 @@ public class player_1_move_input : MonoBehaviour {
             new_pos = player_trs.position + new Vector3(-wall_normal.x, 0.0f, -wall_normal.z);
         }
 
-        if (new_pos != Vector3.zero) { 
+        if (new_pos != player_trs.position) { 
             player_trs.LookAt(new_pos);
         }
 

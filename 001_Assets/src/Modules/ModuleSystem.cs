@@ -56,7 +56,6 @@ public class Module
                 for (float k = moduleItem.position.z; k <= moduleItem.endPosition.z; k = k + (moduleItem.step.z))
                 {
                     GameObject gameObject = UnityEngine.Object.Instantiate(itemObject);
-                    gameObject.transform.SetParent(moduleObject.transform);
 
                     gameObject.transform.localPosition = new Vector3(i, j, k);
 
@@ -73,6 +72,8 @@ public class Module
                         gameObject.transform.localScale = moduleItem.scale;
                     }
 
+                    // joins the inactive module once sized: an inactive renderer has empty bounds
+                    gameObject.transform.SetParent(moduleObject.transform);
 
 
                     gameObject.transform.Rotate(moduleItem.rotation, Space.Self);

@@ -25,6 +25,7 @@ namespace Powerups {
             }
         }
         public void SetState(IPowerupState state) {
+            currentState?.Exit(this);
             currentState = state;
             CancelInvoke();
             currentState.Enter(this);

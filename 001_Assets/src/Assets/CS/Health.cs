@@ -73,7 +73,7 @@ public class HealthSystem : MonoBehaviour
         if(collision.gameObject.tag == "Enemy")
         {
             /*  if the player is not 'damaged' currently (iterative frame immediately following initial damage) */
-            if(!damaged)
+            if(!damaged && health > 0)
             {
                 /*  create an ray in an arbitrary direction (straight angle down) to find object the player collided with
                     this ray creates a line of sight and checks if the object is an enemy*/
@@ -144,7 +144,7 @@ public class HealthSystem : MonoBehaviour
         }
         else if(collision.gameObject.tag == "Sword")
         {
-            if (!damaged)
+            if (!damaged && health > 0)
             {
                 health -= 1;
                 UpdateHealthDisplay();
@@ -159,7 +159,7 @@ public class HealthSystem : MonoBehaviour
     /* creates ray lines of sight in 4 specific directions to see if any of them are objects to kill the player */
     void FixedUpdate()
     {
-        if (!damaged)
+        if (!damaged && health > 0)
         {
             RaycastHit rayHit;
             if (Physics.Raycast(transform.position, transform.TransformDirection(Vector3.right), out rayHit, 1f) && rayHit.collider.gameObject.tag == "Enemy")

@@ -23,10 +23,7 @@ public class InGameMenu : MonoBehaviour
         isPaused = false;
         continueMenu.SetActive(false);
         dieMenu.SetActive(false);
-        if (SceneManager.GetActiveScene().name.Contains("Challenge"))
-        {
-            isChallengeLevel = true;
-        }
+        isChallengeLevel = SceneManager.GetActiveScene().name.Contains("Challenge");
     }
 
     // Update is called once per frame

@@ -13,6 +13,10 @@ public class Player : MonoBehaviour
     public void LoadPlayer()
     {
         PlayerData data = SaveSystem.loadPlayer();
+        if (data == null)
+        {
+            return;
+        }
         
         level = data.level;
         character = data.character;

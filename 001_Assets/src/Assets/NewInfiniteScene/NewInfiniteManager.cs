@@ -72,6 +72,7 @@ public class NewInfiniteManager : MonoBehaviour
     void OnDestroy()
     {
         portal_pair.PlayerEntered -= OnPlayerWarped;
+        HealthSystem.PlayerDied -= DeathCinematic;
         CancelInvoke();
     }
 
@@ -81,6 +82,10 @@ public class NewInfiniteManager : MonoBehaviour
 
         // Destroy current lane
         await Task.Delay(3000);
+        if (this == null)
+        {
+            return;
+        }
         await lanes[currentLane].DeleteAllModules();
 
         // Replace it with another

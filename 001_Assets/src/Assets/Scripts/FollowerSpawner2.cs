@@ -19,6 +19,10 @@ namespace Assets.Scripts
             GenerateMaze();
             EndLevelEventManager.RaiseLevelEnd += ResetLevel;
         }
+        void OnDestroy()
+        {
+            EndLevelEventManager.RaiseLevelEnd -= ResetLevel;
+        }
         public void GenerateMaze()
         {
             StartCoroutine(GenerateNavMesh());

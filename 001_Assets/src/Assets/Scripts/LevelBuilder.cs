@@ -55,6 +55,11 @@ namespace Assets.Scripts
             EndLevelEventManager.RaiseLevelEnd += ResetLevel;
         }
 
+        void OnDestroy()
+        {
+            EndLevelEventManager.RaiseLevelEnd -= ResetLevel;
+        }
+
         //Destroy all children of the level builder
         private void ClearChildren()
         {
@@ -83,8 +88,10 @@ namespace Assets.Scripts
             MazeCreator maze = new MazeCreator();
             ITiling2D tiling = maze.CreateMaze(5, 5, percentConvertedDeadEnds, numberOfIterations);
             tileObjects = new GameObject[5, 5];
+            enemyWaypointsToPlace = 25;
 
             // Find locations without platforms
+            noPlatforms.Clear();
             for (int i = 0; i < 5; i++)
             {
                 List<Tuple<int, int>> platforms = maze.GetPattern(rand.Next(5), rand.Next(5), 0, default(Direction), 0);
@@ -194,6 +201,11 @@ namespace Assets.Scripts
                         yield return null;
                     }
                 }
+            }
+            // the start and end tiles load asynchronously: the nav mesh waits for them
+            while (tileObjects[0, 0] == null || tileObjects[4, 4] == null)
+            {
+                yield return null;
             }
             GenerateNavMesh();
         }

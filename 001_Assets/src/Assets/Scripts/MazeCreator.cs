@@ -24,11 +24,12 @@ namespace Assets.Scripts
             SortedSet<SeedFitness> FitnessValues = new SortedSet<SeedFitness>(new SeedFitnessComparer());
             PercentConvertedDeadEnds = percentConvertedDeadEnds;
             NumberOfIterations = numberOfIterations;
+            System.Random seeds = new System.Random();
 
             for (int i = 0; i < NumberOfIterations; i++) 
             {
-                int seed = System.Environment.TickCount;
-                Maze<int, int> testMaze = CreateMaze(5, 5, seed);
+                int seed = seeds.Next();
+                Maze<int, int> testMaze = CreateMaze(width, height, seed);
                 tempMaze = testMaze;
                 int fitnessValueCompare = EvaluateFitness(testMaze);
 
@@ -42,8 +43,8 @@ namespace Assets.Scripts
                 CarveDeadEnds(testMaze, seed);
             }
 
-            maze = CreateMaze(width, height, FitnessValues.Min.Seed);
-            CarveDeadEnds(maze, FitnessValues.Min.Seed);
+            maze = CreateMaze(width, height, FitnessValues.Max.Seed);
+            CarveDeadEnds(maze, FitnessValues.Max.Seed);
 
 
             return CreateTiling(maze, new AbstractMazeTileSet());
@@ -224,7 +225,7 @@ namespace Assets.Scripts
                 {
                     if ((int)vector.x != 0 || (int)vector.y != 0) 
                     {
-                        Direction xDirection = GetDirection(maze, (int)vector.x, (int)vector.y, seed);
+                        Direction xDirection = GetDirection(maze, (int)vector.x, (int)vector.y, random);
                         maze.AddOpening((int)vector.y, (int)vector.x, xDirection);
                         if (xDirection == Direction.NORTH)
                         {
@@ -247,7 +248,7 @@ namespace Assets.Scripts
             }
         }
 
-        private Direction GetDirection(Maze<int,int> maze, int row, int col, int seed) 
+        private Direction GetDirection(Maze<int,int> maze, int row, int col, System.Random r) 
         {
             Direction pick = Direction.ALL;
             pick ^= maze.GetDirection(col, row);
@@ -264,7 +265,7 @@ namespace Assets.Scripts
                     maxPick--;
                 }
             }
-            if (row == 4) 
+            if (row == maze.Height - 1) 
             { 
                 pick ^= Direction.NORTH; 
                 maxPick--;
@@ -279,13 +280,12 @@ namespace Assets.Scripts
                     maxPick--;
                 }
             }
-            if (col == 4) 
+            if (col == maze.Width - 1) 
             { 
                 pick ^= Direction.EAST; 
                 maxPick--;
             }
             
-            System.Random r = new System.Random(seed);
             int xx = r.Next(maxPick);
             int i = -1;
             int count = 0;
@@ -380,7 +380,7 @@ namespace Assets.Scripts
 
         private class SeedFitnessComparer : IComparer<SeedFitness> {
             public int Compare(SeedFitness x, SeedFitness y) {
-                return x.Fitness - y.Fitness;
+                return x.Fitness != y.Fitness ? x.Fitness - y.Fitness : x.Seed.CompareTo(y.Seed);
             }
         }
 

@@ -11,6 +11,11 @@ namespace Assets.Scripts
             EndLevelEventManager.RaiseLevelEnd += HandleLevelEndEvent;
         }
 
+        void OnDestroy()
+        {
+            EndLevelEventManager.RaiseLevelEnd -= HandleLevelEndEvent;
+        }
+
         private void HandleLevelEndEvent(object sender, EventArgs e)
         {
             Debug.Log("End level");

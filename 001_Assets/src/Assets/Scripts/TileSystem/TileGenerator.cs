@@ -170,7 +170,8 @@ namespace TileGeneratorSubSystem
             int cz = height / 2;
             for (int z = 1; z < height - 1; z++)
             {
-                if ((z >= cz && layout[cx, height - 1] >= 0) || (z < cz && layout[cx, 0] >= 0))
+                if ((z >= cz && layout[cx, height - 1] >= 0) || (z < cz && layout[cx, 0] >= 0)
+                    || (z == cz && (layout[cx, 0] >= 0 || layout[width - 1, cz] >= 0 || layout[0, cz] >= 0)))
                 {
                     coins.Add(Cell(cx, z));
                 }

@@ -1,10 +1,11 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 public class CameraController : MonoBehaviour
 {
     GameObject camera1;
     GameObject camera2;
-    int enemiesInRange;
+    List<Collider> enemiesInRange = new List<Collider>();
 
     // Start is called before the first frame update
     void Start()
@@ -17,11 +18,11 @@ public class CameraController : MonoBehaviour
     {
         if (other.CompareTag("Enemy"))
         {
-            enemiesInRange++;
+            enemiesInRange.Add(other);
             Debug.Log("Enemy entered zone");
         }
 
-        if(enemiesInRange >= 1)
+        if(enemiesInRange.Count >= 1)
         {
             camera2.SetActive(true);
             camera1.SetActive(false);
@@ -32,11 +33,21 @@ public class CameraController : MonoBehaviour
     {
         if (other.CompareTag("Enemy"))
         {
-            enemiesInRange--;
+            enemiesInRange.Remove(other);
             Debug.Log("Enemy left zone");
         }
 
-        if (enemiesInRange < 1)
+        if (enemiesInRange.Count < 1)
+        {
+            camera1.SetActive(true);
+            camera2.SetActive(false);
+        }
+    }
+
+    // An enemy destroyed inside the zone (e.g. jumped on) sends no exit
+    void Update()
+    {
+        if (enemiesInRange.RemoveAll(enemy => enemy == null) > 0 && enemiesInRange.Count < 1)
         {
             camera1.SetActive(true);
             camera2.SetActive(false);

@@ -13,8 +13,9 @@ class GradientBasedPositionProvider : EnemyPositionProvider
         {
             for(int j = 0; j < heightmap.GetLength(0) - 1; j++)
             {
-                int b = heightmap[j + 1, i];
-                int c = heightmap[j, i + 1];
+                int a = heightmap[j, i];
+                int b = heightmap[j + 1, i] - a;
+                int c = heightmap[j, i + 1] - a;
 
                 int newGradient = (b * b) + (c * c);
 

@@ -9,6 +9,10 @@ public class FallHazard : MonoBehaviour, IHazard
 
     private bool falling;
 
+    // A fall under way (from the first step on until the platform is back) and its respawn
+    private bool fallStarted;
+    private bool respawning;
+
     private float fallKillFinal;
 
     private Vector3 originalPos;
@@ -27,7 +31,11 @@ public class FallHazard : MonoBehaviour, IHazard
 
     public void OnHazard(GameObject player)
     {
-        StartCoroutine(FallStatus());
+        if (!fallStarted)
+        {
+            fallStarted = true;
+            StartCoroutine(FallStatus());
+        }
     }
 
     IEnumerator FallStatus()
@@ -48,6 +56,8 @@ public class FallHazard : MonoBehaviour, IHazard
         gameObject.transform.position = originalPos;
 
         falling = false;
+        fallStarted = false;
+        respawning = false;
     }
 
     private void FixedUpdate()
@@ -60,8 +70,9 @@ public class FallHazard : MonoBehaviour, IHazard
 
 
             // Check if object under kill plane, if so "respawn"
-            if(gameObject.transform.position.y < fallKillDistance)
+            if(gameObject.transform.position.y < fallKillDistance && !respawning)
             {
+                respawning = true;
                 StartCoroutine(FallRespawn());
             }
         }

@@ -300,7 +300,13 @@ namespace DalraTix.Collections.Graph
         #region ITransposeIndexedGraph Implementation
         public IIndexedGraph<N, E> Transpose()
         {
-            Grid<N, E> tpGraph = new Grid<N, E>(Width, Height, nodeFunction, edgeFunction);
+            // an edge of the transpose carries the label of the edge it reverses
+            GetEdgeLabel<E> reversedEdge = (i, j, dir) =>
+            {
+                int from = TraverseEdge(i, j, dir);
+                return edgeFunction(from % width, from / width, reverseDirections[dir]);
+            };
+            Grid<N, E> tpGraph = new Grid<N, E>(Width, Height, nodeFunction, reversedEdge);
             tpGraph.edgeDirections.Clear();
             foreach (Direction direction in edgeDirections)
             {
