@@ -84,6 +84,9 @@ namespace Tests
             Play.Fresh();
             LoadMaze();
             Transform oldTile = Tiles()[0];
+            var noPlatforms = (List<System.Tuple<int, int>>)typeof(LevelBuilder).GetField("noPlatforms", BindingFlags.Instance | BindingFlags.NonPublic)
+                .GetValue(Object.FindObjectOfType<LevelBuilder>());
+            var firstMaze = noPlatforms.ToList();
             Play.Player.transform.position = new Vector3(0, 0, 4.5f);
             Play.Command("hold Vertical=-1 0.5");
 
@@ -93,6 +96,7 @@ namespace Tests
             Assert.True(oldTile == null);
             Assert.True(UnityHost.RunUntil(() => Tiles().Length == 25, 1));
             Assert.True(UnityHost.RunUntil(() => Object.FindObjectsOfType<EnemyController>().Count(e => e.state is EnemyCruiseState) == 3, 1));
+            Assert.DoesNotContain(noPlatforms, spot => firstMaze.Any(first => ReferenceEquals(first, spot)));   // cells without platforms: the new maze's only
 
             LevelBuilder builder = Object.FindObjectOfType<LevelBuilder>();
             Play.Log.Clear();
