@@ -233,7 +233,6 @@ public class player_1_move_input : MonoBehaviour {
     }
 
     public void Respawn() {
-        CharacterController ctrl = gameObject.GetComponent<CharacterController>();
         v_move_vector = new Vector3(0.0f, 0.0f, 0.0f);
         slippery_move_vector = Vector3.zero;
         ctrl.enabled = false;

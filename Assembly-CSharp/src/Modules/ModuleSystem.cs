@@ -86,8 +86,7 @@ public class Module
     public static Module DeserializeJsonFile(string path)
     {
         string jsonString = File.ReadAllText(path);
-        var item = JsonUtility.FromJson<Module>(jsonString);
-        return item;
+        return JsonUtility.FromJson<Module>(jsonString);
     }
 }
 

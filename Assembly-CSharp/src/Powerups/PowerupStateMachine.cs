@@ -18,7 +18,7 @@ namespace Powerups {
         private void OnTriggerEnter(Collider other) {
             if (other.CompareTag("Powerup")) {
                 other.GetComponent<PowerupPickup>().SetMachineState(this);
-                StartCoroutine(MakePickupParticle(other.GetComponent<Transform>().name));
+                StartCoroutine(MakePickupParticle(other.name));
                 FindObjectOfType<AudioManager>().Play("PowerUp");
                 PowerupCollected();
                 Destroy(other.gameObject);
@@ -50,20 +50,20 @@ namespace Powerups {
             ParticleSystem[] pfx = GameObject.FindGameObjectWithTag("Player").GetComponentsInChildren<ParticleSystem>(true);
             foreach (var p in pfx) {
                 //set kill pfx
-                if (powerUp.Equals("Kill Enemy(Clone)") && p.GetComponent<Transform>().name.Equals("kill")) {
+                if (powerUp.Equals("Kill Enemy(Clone)") && p.name.Equals("kill")) {
                     p.gameObject.SetActive(true);
                 }
                 //set doubleJump pfx
-                if (powerUp.Equals("Double Jump(Clone)") && p.GetComponent<Transform>().name.Equals("doubleJump")) {
+                if (powerUp.Equals("Double Jump(Clone)") && p.name.Equals("doubleJump")) {
                     p.gameObject.SetActive(true);
                 }
                 //wall jump
-                if (powerUp.Equals("Wall Jump(Clone)") && p.GetComponent<Transform>().name.Equals("wallJump")) {
+                if (powerUp.Equals("Wall Jump(Clone)") && p.name.Equals("wallJump")) {
                     p.gameObject.SetActive(true);
                 }
             }
             if (handle.Result != null) {
-                GameObject pickupPFX = Instantiate(handle.Result, this.gameObject.transform.position, Quaternion.identity);
+                Instantiate(handle.Result, this.gameObject.transform.position, Quaternion.identity);
             }
         }
     }

@@ -53,7 +53,6 @@ public class AudioManager : MonoBehaviour
     /* (Get) Returns a Sound from its name */
     public Sound Get(string name)
     {
-        Sound s = Array.Find(sounds, sound => sound.name == name);
-        return s;
+        return Array.Find(sounds, sound => sound.name == name);
     }
 }

@@ -19,9 +19,7 @@ public class SaveSystem
         string path = Application.persistentDataPath + "/player.nec";
         if (File.Exists(path))
         {
-            PlayerData data = JsonUtility.FromJson<PlayerData>(File.ReadAllText(path));
-
-            return data;
+            return JsonUtility.FromJson<PlayerData>(File.ReadAllText(path));
         } else
         {
             Debug.LogError("No save file in " + path);

@@ -302,7 +302,7 @@ namespace Assets.Scripts
             if (state == EnemyState.Cruise)
             {
                 EnemyController enemyController = enemyGO.GetComponent<EnemyController>();
-                enemyController.target = GameObject.FindGameObjectWithTag("Player"); ;
+                enemyController.target = GameObject.FindGameObjectWithTag("Player");
                 Queue<Vector3> path = new Queue<Vector3>();
                 path.Enqueue(start.position);
                 path.Enqueue(end.position);

@@ -422,10 +422,8 @@ namespace Assets.Scripts
         private ITiling2D CreateTiling(Maze<int, int> maze, ITileSet tileSet)
         {
             var builder = new MazeWrapperTilingBuilder(maze);
-            ITileSelector tileSelector = new RandomTileSelector();
-            ITilingEnumerator enumerator = new SequentialTilingEnumerator();
-            builder.TileSelector = tileSelector;
-            builder.TilingEnumerator = enumerator;
+            builder.TileSelector = new RandomTileSelector();
+            builder.TilingEnumerator = new SequentialTilingEnumerator();
             builder.UpdateTiling(tileSet);
             return builder.GetTiling();
         }

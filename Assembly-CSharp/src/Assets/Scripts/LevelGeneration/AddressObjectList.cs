@@ -19,9 +19,7 @@ public class AddressObjectList : ScriptableObject
         {
             AsyncOperationHandle<IList<GameObject>> opHandle = Addressables.LoadAssetsAsync<GameObject>(address, null);
 
-            IList<GameObject> loadedAssets = await opHandle.Task;
-
-            objects = loadedAssets;
+            objects = await opHandle.Task;
         }
 
         return objects;

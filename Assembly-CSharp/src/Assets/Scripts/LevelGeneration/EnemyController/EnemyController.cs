@@ -149,7 +149,7 @@ public class EnemyController : MonoBehaviour
 
         foreach (ParticleSystem particle in particleChildren)
         {
-            if (particle.GetComponent<Transform>().name.Equals("FX_Smoke_Black_Small_01"))
+            if (particle.name.Equals("FX_Smoke_Black_Small_01"))
             {
                 smoke = particle;
             }

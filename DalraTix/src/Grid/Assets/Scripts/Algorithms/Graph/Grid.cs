@@ -214,7 +214,7 @@ namespace DalraTix.Collections.Graph
                     if (child >= 0)
                     {
                         E e = GetEdgeLabel(i, j, dir);
-                        yield return (IIndexedEdge<E>)new IndexedEdge<E>(nodeIndex, child, e);
+                        yield return new IndexedEdge<E>(nodeIndex, child, e);
                     }
                 }
             }
@@ -237,7 +237,7 @@ namespace DalraTix.Collections.Graph
                         int parentI = parent % width;
                         int parentJ = parent / width;
                         E e = GetEdgeLabel(parentI, parentJ, direction);
-                        yield return (IIndexedEdge<E>)new IndexedEdge<E>(parent, nodeIndex, e);
+                        yield return new IndexedEdge<E>(parent, nodeIndex, e);
                     }
                 }
             }
