@@ -1,4 +1,4 @@
-// Challenge levels (job 15) and enemies (job 21) in the host's challenge scenes.
+// Challenge levels and enemies in the host's challenge scenes.
 using System.Collections.Generic;
 using System.Linq;
 using Cinemachine;

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Job 2: the maze the maze mode builds, as LevelBuilder asks for it.
+    // The maze the maze mode builds, as LevelBuilder asks for it.
     public class MazeCreatorTests
     {
         private static int Color(Direction open, Direction side) => open.HasFlag(side) ? 1 : 0;
