@@ -79,7 +79,7 @@ public class InGameMenu : MonoBehaviour
         {
             Scene scene = SceneManager.GetActiveScene();
             string sceneName = scene.name;
-            LoadingData.sceneToLoad = IncreseScene(sceneName);
+            LoadingData.sceneToLoad = IncreaseScene(sceneName);
             SceneManager.LoadScene("Loader");
             return;
         } else
@@ -91,7 +91,7 @@ public class InGameMenu : MonoBehaviour
         Time.timeScale = 1f;
     }
 
-    string IncreseScene(string sceneName)
+    string IncreaseScene(string sceneName)
     {
         for (int i = 0; i < sceneName.Length; i++)
         {

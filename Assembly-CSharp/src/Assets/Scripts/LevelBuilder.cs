@@ -100,7 +100,7 @@ namespace Assets.Scripts
                     noPlatforms.Add(platforms[1]);
                 }
             }
-            tileGen.SetTileTheme(themes[rand.Next(0, 3)]);
+            tileGen.SetTileTheme(themes[rand.Next(0, themes.Length)]);
             tileGen.assetGen.ThemeLoadDone += (s, e) => CreateMaze(s, e, tiling);
         }
 

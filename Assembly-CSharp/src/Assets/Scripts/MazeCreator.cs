@@ -225,21 +225,21 @@ namespace Assets.Scripts
                 {
                     if ((int)vector.x != 0 || (int)vector.y != 0) 
                     {
-                        Direction xDirection = GetDirection(maze, (int)vector.x, (int)vector.y, random);
-                        maze.AddOpening((int)vector.y, (int)vector.x, xDirection);
-                        if (xDirection == Direction.NORTH)
+                        Direction carveDirection = GetDirection(maze, (int)vector.x, (int)vector.y, random);
+                        maze.AddOpening((int)vector.y, (int)vector.x, carveDirection);
+                        if (carveDirection == Direction.NORTH)
                         {
                             maze.AddOpening((int)vector.y, (int)vector.x + 1, Direction.SOUTH);
                         }
-                        if (xDirection == Direction.SOUTH)
+                        if (carveDirection == Direction.SOUTH)
                         {
                             maze.AddOpening((int)vector.y, (int)vector.x - 1, Direction.NORTH);
                         }
-                        if (xDirection == Direction.EAST)
+                        if (carveDirection == Direction.EAST)
                         {
                             maze.AddOpening((int)vector.y + 1, (int)vector.x, Direction.WEST);
                         }
-                        if (xDirection == Direction.WEST)
+                        if (carveDirection == Direction.WEST)
                         {
                             maze.AddOpening((int)vector.y - 1, (int)vector.x, Direction.EAST);
                         }
@@ -286,10 +286,10 @@ namespace Assets.Scripts
                 maxPick--;
             }
             
-            int xx = r.Next(maxPick);
+            int choice = r.Next(maxPick);
             int i = -1;
             int count = 0;
-            while (count <= xx)
+            while (count <= choice)
             {
 
                 Direction iDir = (Direction)Math.Pow(2, top);

@@ -6,7 +6,7 @@ namespace Assets.Scripts.PCG
     {
         public static Tuple<int, int, int, int> HazardLocation(int[,] tile, System.Random rand, int count = 5)
         {
-            Tuple<int, int, int, int> returnTile = new Tuple<int, int, int, int>(0, 0, 0, 0);
+            Tuple<int, int, int, int> bestArea = new Tuple<int, int, int, int>(0, 0, 0, 0);
             int maxSpace = 0;
             for (int i = 0; i < count; i++)
             {
@@ -29,12 +29,12 @@ namespace Assets.Scripts.PCG
 
                 if (totalSpace > maxSpace)
                 {
-                    returnTile = new Tuple<int, int, int, int>( width, height, x, y );
+                    bestArea = new Tuple<int, int, int, int>( width, height, x, y );
                     maxSpace = totalSpace;
                 }
             }
 
-            return returnTile;
+            return bestArea;
         }
     }
 }

@@ -68,8 +68,8 @@ public class Lane : MonoBehaviour
 
     private void PlaceWall(GameObject module)
     {
-        var floor = Instantiate(wall, module.transform);
-        floor.transform.localPosition = new Vector3(5.5f, 0, 0);
+        var wallObject = Instantiate(wall, module.transform);
+        wallObject.transform.localPosition = new Vector3(5.5f, 0, 0);
     }
 
     //Assigning powerups to their proper locations on modules
@@ -90,8 +90,8 @@ public class Lane : MonoBehaviour
                 var powerUpObjects = await powerups.GetGameObjects();
                 var index = rng.Next(powerUpObjects.Count);
 
-                var hazard = Instantiate(powerUpObjects[index], module.transform);
-                hazard.transform.localPosition = oldPos;
+                var powerup = Instantiate(powerUpObjects[index], module.transform);
+                powerup.transform.localPosition = oldPos;
             }
         }
     }

@@ -6,7 +6,7 @@ class GradientBasedPositionProvider : EnemyPositionProvider
 
     public Tuple<int, int> EnemyPosition(int[,] heightmap)
     {
-        int maxGradientSum = int.MaxValue;
+        int minGradientSum = int.MaxValue;
         Tuple<int, int> position = new Tuple<int, int>(0,0);
 
         for (int i = 0; i < heightmap.GetLength(1) - 1; i++)
@@ -19,9 +19,9 @@ class GradientBasedPositionProvider : EnemyPositionProvider
 
                 int newGradient = (b * b) + (c * c);
 
-                if (newGradient <= maxGradientSum)
+                if (newGradient <= minGradientSum)
                 {
-                    maxGradientSum = newGradient;
+                    minGradientSum = newGradient;
                     position = new Tuple<int,int>(j, i);
                 }
             }

@@ -24,14 +24,14 @@ public class AudioMenu : MonoBehaviour
     }
 
 
-    public void SetMusicVolume(float vloume)
+    public void SetMusicVolume(float volume)
     {
-        audioMixer.SetFloat("musicVolume", vloume);
+        audioMixer.SetFloat("musicVolume", volume);
     }
 
-    public void SetEffectVolume(float vloume)
+    public void SetEffectVolume(float volume)
     {
-        audioMixer.SetFloat("effectVolume", vloume);
+        audioMixer.SetFloat("effectVolume", volume);
     }
 
     public void SetMute(bool isMute)
