@@ -108,8 +108,9 @@ namespace Tests
             Assert.True(UnityHost.RunUntil(() => HealthSystem.health == 3, 2));
             UnityHost.SetAxis("Vertical", 0);
             Play.Command("wait 1.1");
-            Go(player, 64, 3, 10);
-            Assert.True(UnityHost.RunUntil(() => enemy == null, 2));
+            Go(player, 64, 0.1f, 7.7f);
+            Play.Command("wait 0.1", "press Jump", "hold Vertical=1 0.7");
+            Assert.True(UnityHost.RunUntil(() => enemy == null, 1));
             Assert.True(Playing("DieEnemy"));
             Assert.Equal(3, HealthSystem.health);
         }

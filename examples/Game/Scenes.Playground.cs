@@ -25,7 +25,8 @@ namespace Game
             {
                 Object.Instantiate(Prefabs.hazards[i], new Vector3(58 + 4 * i, 0.1f, 26.5f), Quaternion.identity);
             }
-            Object.Instantiate(Prefabs.enemy, new Vector3(64, 0, 10), Quaternion.identity);
+            // the enemy 1.2 m tall, low enough for one jump to land on it
+            Object.Instantiate(Prefabs.enemy, new Vector3(64, 0, 10), Quaternion.identity).transform.localScale = new Vector3(1, 0.75f, 1);
             Box(Make("Lethal", null, "Lethal"), new Vector3(70, 0.5f, 4), Vector3.one);
             Box(Make("Instadeath"), new Vector3(76, 1.5f, 4), new Vector3(1, 3, 4)).gameObject.AddComponent<Instadeath>();
 
